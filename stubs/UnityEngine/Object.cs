@@ -152,6 +152,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		internal Collider collider { get { return GetComponent<Collider>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
 	}
 }

@@ -50,7 +50,7 @@ namespace UnityEngine
 			set {
 				if (value == shown) return;
 				shown = value;
-				if (gameObject.activeInHierarchy) Console.WriteLine("[" + name + "] " + value);
+				if (gameObject.activeInHierarchy) Console.WriteLine("[" + name + "] " + value.Replace("\n", "\\n"));
 			}
 		}
 	}
