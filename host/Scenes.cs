@@ -16,6 +16,7 @@ public static class Scenes
 	public static void Build(string mission, int level)
 	{
 		placed.Clear();
+		List<Collider> spikes = new List<Collider>();
 		registerPrefabs();
 		buildScreen();
 		new GameObject("level").AddComponent<LevelScript>();
@@ -34,9 +35,9 @@ public static class Scenes
 		setup.droppoint = trigger("droppoint", "DropZone", new Vector3(0, 2, 25), new Vector3(4, 4, 4));
 
 		buildWorld(mission);
-		BoardingTriggers pickup = boarding("pickup", "Boarding_1", new Vector3(0, 0, 10));
+		BoardingTriggers pickup = boarding("pickup", "Boarding_1", new Vector3(0, 0.2f, 10));
 		pickup.isPickupTrigger = true;
-		BoardingTriggers exit = boarding("exit", "Boarding_2", new Vector3(0, 0, 30));
+		BoardingTriggers exit = boarding("exit", "Boarding_2", new Vector3(0, 0.2f, 30));
 		exit.isExitTrigger = true;
 		placed.Add(exit.gameObject);
 
@@ -94,6 +95,7 @@ public static class Scenes
 				spike.tag = "PhysObj";
 				new GameObject("spike_tip").transform.parent = spike.transform;
 				spike.AddComponent<Game_Magnet>().pileID = i / 2;
+				spikes.Add(spike.collider);
 				placed.Add(spike);
 			}
 			break;
@@ -155,7 +157,18 @@ public static class Scenes
 			wind.transform.localScale = new Vector3(0.2f, 1, 1);
 		}
 
-		placed.Insert(0, chinook());
+		GameObject heli = chinook();
+		placed.Insert(0, heli);
+		// As the layers would: the hull meets neither the wrecking ball, the magnet nor the spikes, and
+		// spikes pass through each other and the magnet.
+		Motorcycle_Controller m = heli.GetComponent<Motorcycle_Controller>();
+		Physics.IgnoreCollision(heli.collider, m.wreckingBall.collider);
+		Physics.IgnoreCollision(heli.collider, m.magnetObject.collider);
+		foreach (Collider spike in spikes) {
+			Physics.IgnoreCollision(heli.collider, spike);
+			Physics.IgnoreCollision(m.magnetObject.collider, spike);
+			foreach (Collider other in spikes) Physics.IgnoreCollision(spike, other);
+		}
 	}
 
 	static void registerPrefabs()
@@ -319,6 +332,8 @@ public static class Scenes
 	{
 		box("ground", GROUND_LAYER, new Vector3(0, -1, -30), new Vector3(200, 2, 140), false);
 		box("sea", GROUND_LAYER, new Vector3(0, -2, 90), new Vector3(200, 2, 100), false).tag = "Water";
+		box("hangar", GROUND_LAYER, new Vector3(-10, 1, 10), new Vector3(4, 2, 4), false);
+		trigger("no_fly_zone", "OOBTrigger", new Vector3(70, 5, 0), new Vector3(60, 20, 200));
 
 		point("boat", 10, -1, 60).AddComponent<BoatScript>();
 		point("sign", 6, 1, 4).AddComponent<Billboarder>();
@@ -344,7 +359,7 @@ public static class Scenes
 	{
 		GameObject heli = point("chinook", 0, 0.8f, 0);
 		BoxCollider hull = heli.AddComponent<BoxCollider>();
-		hull.center = new Vector3(0, 0.1f, 0);
+		hull.center = new Vector3(0, 0.05f, 0);
 		hull.size = new Vector3(0.8f, 0.7f, 2.2f);
 		Rigidbody body = heli.AddComponent<Rigidbody>();
 		body.mass = 0.8f;
@@ -352,10 +367,10 @@ public static class Scenes
 
 		Motorcycle_Controller m = heli.AddComponent<Motorcycle_Controller>();
 		m.body = body;
-		m.wheel_front_left = child(heli, "wheel_fl", -0.3f, -0.15f, 0.8f).AddComponent<WheelCollider>();
-		m.wheel_front_right = child(heli, "wheel_fr", 0.3f, -0.15f, 0.8f).AddComponent<WheelCollider>();
-		m.wheel_rear_left = child(heli, "wheel_rl", -0.3f, -0.15f, -0.8f).AddComponent<WheelCollider>();
-		m.wheel_rear_right = child(heli, "wheel_rr", 0.3f, -0.15f, -0.8f).AddComponent<WheelCollider>();
+		m.wheel_front_left = child(heli, "wheel_fl", -0.3f, -0.2f, 0.8f).AddComponent<WheelCollider>();
+		m.wheel_front_right = child(heli, "wheel_fr", 0.3f, -0.2f, 0.8f).AddComponent<WheelCollider>();
+		m.wheel_rear_left = child(heli, "wheel_rl", -0.3f, -0.2f, -0.8f).AddComponent<WheelCollider>();
+		m.wheel_rear_right = child(heli, "wheel_rr", 0.3f, -0.2f, -0.8f).AddComponent<WheelCollider>();
 		m.wheels1 = child(heli, "gear_front", 0, -0.15f, 0.8f);
 		m.wheels2 = child(heli, "gear_rear", 0, -0.15f, -0.8f);
 		m.HeliPuffer = child(heli, "heli_puffer", 0, -0.2f, 0);
@@ -388,6 +403,7 @@ public static class Scenes
 		m.chainExtraB = chainLink(heli, "chain_extra_b", 0.1f, -1.1f, m.chainBottomB);
 		m.magnetObject = child(heli, "magnet", 0, -1.3f, 0);
 		m.magnetObject.AddComponent<Rigidbody>().isKinematic = true;
+		m.magnetObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
 		m.magnetVanity = child(heli, "magnet_vanity", 0, -1.3f, 0);
 		m.wreckingBall = child(heli, "wrecking_ball", 0, -1.3f, 0);
 		m.wreckingBall.tag = "IgnorePlane";
