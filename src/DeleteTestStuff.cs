@@ -63,9 +63,7 @@ public class DeleteTestStuff : MonoBehaviour {
 			
 			posJeep1 = GameObject.Find("area_jeep1_pos");
 			posJeep2 = GameObject.Find("area_jeep2_pos");
-			// Jeep 3 is placed at the area_jeep2_pos spot, so jeeps 2 and 3 start at the same
-			// point.
-			posJeep3 = GameObject.Find("area_jeep2_pos");
+			posJeep3 = GameObject.Find("area_jeep3_pos");
 			
 			posLorry1 = GameObject.Find("area_lorry1_pos");
 			posLorry2 = GameObject.Find("area_lorry2_pos");

@@ -630,9 +630,7 @@ public class Game_Herc : MonoBehaviour {
 		hiddenReBrake = false;
 		shownReThrottle = false;
 		
-		// didThisOnce is set to true here, not false, so the steer-to-hide-hint branch in flight
-		// stays off after a cleanUp.
-		didThisOnce = true;
+		didThisOnce = false;
 		
 		shownPullup = false;
 		hiddenPullup = false;

@@ -98,6 +98,7 @@ public class Game_Nudge : MonoBehaviour {
 				if(!inert) {
 					++numNudged;
 					if(numNudged == maxNudges) {
+						doneFinalNudge = true;
 						exitTimer = 40;
 					} else {
 						Persistent.Toast("Get the next one!");
@@ -145,10 +146,8 @@ public class Game_Nudge : MonoBehaviour {
 			}
 		}
 		
-		// doneFinalNudge is set on first pass and only reset by cleanup, so this search runs once
-		// per mission.
+		// The closest-target search runs every step until the final nudge is done.
 		if(numNudged< maxNudges && !doneFinalNudge) {
-			doneFinalNudge = true; 
 			
 			// track closest unmoved nudge
 			float closestToGet = -1;
