@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Plays the game's sound effects, each clip on its own AudioSource.
@@ -15,8 +14,6 @@ public class SoundHandler : MonoBehaviour {
 	public AudioClip clip_touch;
 	public AudioClip clip_water_external;
 	
-	Dictionary<AudioClip, AudioSource> sources = new Dictionary<AudioClip, AudioSource>();
-	
 	void Awake() {
 		self = this;
 	}
@@ -25,12 +22,16 @@ public class SoundHandler : MonoBehaviour {
 	/// Plays the clip at the volume, or with play false stops it.
 	/// </summary>
 	public static void playClip(AudioClip clip, bool play = true, float volume = 1f) {
-		AudioSource source;
-		if (!self.sources.TryGetValue(clip, out source)) {
+		AudioSource source = null;
+		foreach (AudioSource s in self.GetComponents<AudioSource>()) {
+			if (s.clip == clip) {
+				source = s;
+			}
+		}
+		if (source == null) {
 			source = self.gameObject.AddComponent<AudioSource>();
 			source.playOnAwake = false;
 			source.clip = clip;
-			self.sources[clip] = source;
 		}
 		source.volume = volume;
 		if (play) {

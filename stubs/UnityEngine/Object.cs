@@ -54,6 +54,7 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
+		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
@@ -113,6 +114,15 @@ namespace UnityEngine
 				if (c is T && !c.destroyed) return (T)c;
 			}
 			return null;
+		}
+
+		public T[] GetComponents<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in components) {
+				if (c is T && !c.destroyed) found.Add((T)c);
+			}
+			return found.ToArray();
 		}
 
 		/// <summary>Awake runs at once on an active object; null public arrays, lists and strings

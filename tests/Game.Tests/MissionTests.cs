@@ -1,0 +1,166 @@
+// Every mission played from its start to the level's end in the host's scene, on keys and moves.
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+	static void hover() { Play.Frames(25, KeyCode.W); }
+
+	static void landAtExit()
+	{
+		Play.Move(0, 0.3f, 30);
+		Play.Frames(100);
+		Assert.Equal("complete", Play.Result());
+	}
+
+	[Fact]
+	public void TutorialTeachesEachControlThenTheRadar()
+	{
+		Steps.Start("tutorial");
+		Play.Frames(131);
+		Play.Frames(5, KeyCode.S);
+		Play.Frames(186);
+		Play.Frames(15, KeyCode.W);
+		Play.Frames(186);
+		Play.Frames(5, KeyCode.UpArrow);
+		Play.Frames(186);
+		Play.Frames(5, KeyCode.LeftArrow);
+		Play.Frames(186);
+		Play.Frames(5, KeyCode.A);
+		Play.Frames(200);
+		Assert.Equal("Fly to the blip on the radar!", Steps.Text("instruction"));
+		Play.Move(0, 2, 14);
+		Play.Frames(100);
+		Assert.Equal("complete", Play.Result());
+	}
+
+	[Fact]
+	public void HercPassengersWalkAboardAtThePickupAndOffAtTheExit()
+	{
+		Steps.Start("herc");
+		Play.Frames(100);
+		Play.Move(0, 0.3f, 10);
+		Play.Frames(700);
+		Assert.Equal(Game_Herc.gameState.flight, Game_Herc.gState);
+		landAtExit();
+	}
+
+	[Fact]
+	public void ParachuteDropAfterBoardingThenTheExit()
+	{
+		Steps.Start("parachute");
+		Play.Frames(100);
+		Play.Move(0, 0.3f, 10);
+		Play.Frames(200);
+		Play.Frames(30, KeyCode.LeftArrow);
+		Play.Frames(100);
+		Play.Move(0, 2, 25);
+		Play.Frames(300);
+		Assert.True(LevelScript.canLand);
+		landAtExit();
+	}
+
+	[Fact]
+	public void RescueLiftsEachCastawayByRopeThenTheDropAndTheExit()
+	{
+		Steps.Start("rescue");
+		Play.Frames(100);
+		hover();
+		Play.Move(0, 1.2f, 20);
+		Play.Frames(200);
+		Play.Move(3, 1.2f, 20);
+		Play.Frames(300);
+		Assert.Equal(2, Game_Passenger.numCollected);
+		Play.Move(0, 2, 25);
+		Play.Frames(300);
+		landAtExit();
+	}
+
+	[Fact]
+	public void TransportCarriesEachItemToTheDropZoneThenTheExit()
+	{
+		Steps.Start("transport");
+		Play.Frames(200);
+		hover();
+		for (int i = 0; i < 2; i++) {
+			Play.Move(i * 6, 1.5f, 12);
+			Play.Frames(30);
+			Play.Move(0, 2, 25);
+			Play.Frames(320);
+		}
+		Assert.Equal(2, Game_Grabbing.numDropped);
+		landAtExit();
+	}
+
+	[Fact]
+	public void MagnetCollectsEverySpikeThenTheDropAndTheExit()
+	{
+		Steps.Start("magnet");
+		Play.Frames(200);
+		hover();
+		Play.Move(0, 1.6f, 12);
+		Play.Frames(100);
+		Play.Move(6, 1.6f, 12);
+		Play.Frames(160);
+		Assert.Equal(Game_Magnet.maxPins, Game_Magnet.numLifted);
+		Play.Move(0, 2, 25);
+		Play.Frames(300);
+		landAtExit();
+	}
+
+	[Fact]
+	public void MissilePairsBombEveryTargetThenTheExit()
+	{
+		Steps.Start("missile");
+		Play.Frames(60);
+		hover();
+		Play.Move(0, 1.5f, 12);
+		Play.Frames(200);
+		Play.Frames(1, KeyCode.Space);
+		Play.Frames(60);
+		Play.Frames(1, KeyCode.Space);
+		Play.Frames(100);
+		Assert.Equal(2, TargetLocator.numTargsExploded());
+		landAtExit();
+	}
+
+	[Fact]
+	public void NudgeKnocksEachTargetOffItsSpotThenTheExit()
+	{
+		Steps.Start("nudge");
+		Play.Frames(200);
+		hover();
+		for (int i = 0; i < 2; i++) {
+			Play.Move(i * 5, 1.8f, 9);
+			Play.Frames(20);
+			Play.Frames(250, KeyCode.UpArrow);
+		}
+		Play.Frames(100);
+		Assert.Equal(2, Game_Nudge.numNudged);
+		landAtExit();
+	}
+
+	[Fact]
+	public void HoopsFlownInTurnThenTheExit()
+	{
+		Steps.Start("hoops");
+		Play.Frames(60);
+		hover();
+		for (int i = 0; i < 3; i++) {
+			Play.Move(0, 2, 6 + i * 7);
+			Play.Frames(200, KeyCode.UpArrow);
+		}
+		Assert.True(LoopScript.did_get_all_loops);
+		landAtExit();
+	}
+
+	[Fact]
+	public void FreeplayEndsOnStoppingInThePickupArea()
+	{
+		Steps.Start("freeplay");
+		Play.Frames(80);
+		Play.Move(0, 0.3f, 10);
+		Play.Frames(80);
+		Assert.Equal("complete", Play.Result());
+	}
+}

@@ -1,0 +1,90 @@
+// Messages, camera cuts and sounds on their way to the screen.
+using UnityEngine;
+using Xunit;
+
+public class ScreenTests
+{
+	[Fact]
+	public void ATransportDropCutsToTheDropThenToastsTheNextItem()
+	{
+		Steps.Start("transport");
+		Play.Frames(200);
+		Play.Frames(25, KeyCode.W);
+		Play.Move(0, 1.5f, 12);
+		Play.Frames(30);
+		Play.Move(0, 2, 25);
+		Play.Frames(2);
+		Assert.True(Instructor.isBusy);
+		Assert.Equal(GameObject.Find("cam_dropping_pos").transform.position, Camera.main.transform.position);
+		Play.Frames(300);
+		Assert.False(Instructor.isBusy);
+		Assert.Equal("Get the next item...", Steps.Text("toast"));
+	}
+
+	[Fact]
+	public void TimedFlashesEndAndLongerTextsLastLonger()
+	{
+		Steps.Start("hoops");
+		Play.Frames(200);
+		Instructor.flashTimed("Go!", 10, "radar");
+		Assert.Equal("radar", Steps.Text("instruction_icon"));
+		Play.Frames(9);
+		Assert.True(Instructor.isBusy);
+		Play.Frames(1);
+		Assert.False(Instructor.isBusy);
+		Assert.Equal(string.Empty, Steps.Text("instruction"));
+
+		Assert.True(stepsShown("Go!") < stepsShown("Make your way to the exit landing zone!"));
+
+		Instructor.flashIndefinite("Lift to gain height...", "throttle_up");
+		Play.Frames(500);
+		Assert.True(Instructor.isBusy);
+		Instructor.hideAllInstruction();
+		Assert.False(Instructor.isBusy);
+	}
+
+	static int stepsShown(string text)
+	{
+		Instructor.flashTimed(text);
+		int steps = 0;
+		while (Instructor.isBusy) {
+			Play.Frames(1);
+			steps++;
+		}
+		return steps;
+	}
+
+	[Fact]
+	public void TheCameraEasesUnlessCut()
+	{
+		Steps.Start("hoops");
+		Play.Frames(60);
+		Transform target = GameObject.Find("cam_exit_pos").transform;
+		Instructor.flashTimed(string.Empty, 50, string.Empty);
+		CameraFollow2D.self.camPosTarget = target;
+		Play.Frames(1);
+		Assert.NotEqual(target.position, Camera.main.transform.position);
+		CameraFollow2D.instantUpdate();
+		Assert.Equal(target.position, Camera.main.transform.position);
+	}
+
+	[Fact]
+	public void PlayClipStopsOnlyThatClip()
+	{
+		Steps.Start("hoops");
+		Play.Frames(1);
+		SoundHandler.playClip(SoundHandler.self.clip_stall, true, 1f);
+		SoundHandler.playClip(SoundHandler.self.clip_touch);
+		SoundHandler.playClip(SoundHandler.self.clip_stall, false, 1f);
+		Assert.False(source(SoundHandler.self.clip_stall).isPlaying);
+		Assert.True(source(SoundHandler.self.clip_touch).isPlaying);
+	}
+
+	static AudioSource source(AudioClip clip)
+	{
+		foreach (AudioSource s in SoundHandler.self.GetComponents<AudioSource>()) {
+			if (s.clip == clip) return s;
+		}
+		return null;
+	}
+}
