@@ -1,4 +1,4 @@
-// Hoops out of turn, hoops shown and hidden, and the parachuters of a drop.
+// Hoops out of turn, and hoops shown and hidden.
 using UnityEngine;
 using Xunit;
 
@@ -25,28 +25,5 @@ public class HoopTests
 		Assert.Null(GameObject.Find("hoop_1"));
 		LoopScript.showAllLoops();
 		Assert.NotNull(GameObject.Find("hoop_2"));
-	}
-
-	[Fact]
-	public void TheDropMakesAParachuterPerCastawayThatLeavesAfterItsTimeout()
-	{
-		Steps.Start("rescue");
-		Play.Frames(100);
-		Play.Frames(25, KeyCode.W);
-		Play.Move(0, 1.2f, 20);
-		Play.Frames(200);
-		Play.Move(3, 1.2f, 20);
-		Play.Frames(300);
-		Play.Move(0, 2, 25);
-		Play.Frames(2);
-		int made = 0;
-		GameObject parachuter;
-		while ((parachuter = GameObject.Find("parachuter")) != null) {
-			parachuter.name = "counted";
-			made++;
-		}
-		Assert.Equal(Game_Passenger.maxPassengers, made);
-		Play.Frames(120);
-		Assert.Null(GameObject.Find("counted"));
 	}
 }

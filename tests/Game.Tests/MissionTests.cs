@@ -72,7 +72,17 @@ public class MissionTests
 		Play.Frames(300);
 		Assert.Equal(2, Game_Passenger.numCollected);
 		Play.Move(0, 2, 25);
-		Play.Frames(300);
+		Play.Frames(2);
+		int parachuters = 0;
+		GameObject parachuter;
+		while ((parachuter = GameObject.Find("parachuter")) != null) {
+			parachuter.name = "counted";
+			parachuters++;
+		}
+		Assert.Equal(2, parachuters);
+		Play.Frames(120);
+		Assert.Null(GameObject.Find("counted"));
+		Play.Frames(180);
 		landAtExit();
 	}
 

@@ -9,8 +9,8 @@ public class RadarTests
 	static int blips(string kind)
 	{
 		int count = 0;
-		foreach (Transform blip in radar) {
-			if (blip.name == kind) count++;
+		foreach (Transform b in radar) {
+			if (b.name == kind) count++;
 		}
 		return count;
 	}
