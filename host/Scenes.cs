@@ -82,7 +82,7 @@ public static class Scenes
 			car("static_jeep_2", new Vector3(-10, 0, 0));
 			point("area_jeep2_pos", -10, 0, 0);
 			GameObject route = point("route_jeep_2", 0, 0, 0);
-			point("waypoint_0", -10, 0, 10).transform.parent = route.transform;
+			point("waypoint_0", -20, 0, 0).transform.parent = route.transform;
 			point("waypoint_1", -10, 0, 0).transform.parent = route.transform;
 			setup.pathJeep2 = "route_jeep_2";
 			car("static_jeep_3", new Vector3(15, 0, -15));
@@ -133,6 +133,7 @@ public static class Scenes
 		case "drive":
 			setup.isDrive = true;
 			GameObject jeep = car("static_jeep_1", new Vector3(4, 0, 4));
+			point("area_jeep1_pos", 4, 0.5f, 4);
 			point("posTarg", 4, 2, -2).transform.parent = jeep.transform;
 			point("posTargFixed", 4, 3, -4).transform.parent = jeep.transform;
 			placed.Add(jeep);

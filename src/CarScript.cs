@@ -427,10 +427,10 @@ public class CarScript : MonoBehaviour {
 		bool isGround = isGrounded;
 		bool isAllGround = isAllGrounded;
 		
-		// Despite the names, frontTravel sums the two left wheels and leftTravel sums the two rear
+		// Despite the names, frontTravel sums the two left wheels and leftTravel sums the two right
 		// wheels. The roll correction below compares these sums.
 		float frontTravel = suspensionFL.getTravel() + suspensionRL.getTravel();
-		float leftTravel = suspensionRL.getTravel() + suspensionRR.getTravel();
+		float leftTravel = suspensionFR.getTravel() + suspensionRR.getTravel();
 		
 		float diff = Mathf.Abs(frontTravel - leftTravel);
 		
