@@ -21,7 +21,7 @@ public static class Play
 		Engine.isEditor = editor;
 		Engine.Hold();
 		Time.timeScale = 1f;
-		Engine.levelLoader = levelName => Scenes.Build(mission, int.Parse(levelName.Substring("level".Length)));
+		Engine.levelLoader = levelName => Scenes.Build(mission);
 		LevelManager.loadLevel(level);
 	}
 

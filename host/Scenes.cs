@@ -13,7 +13,7 @@ public static class Scenes
 
 	static bool windy(string mission) { return mission == "parachute" || mission == "rescue"; }
 
-	public static void Build(string mission, int level)
+	public static void Build(string mission)
 	{
 		placed.Clear();
 		List<Collider> spikes = new List<Collider>();
@@ -77,7 +77,7 @@ public static class Scenes
 				setup.targetString.Add(items[i]);
 				setup.targetObjects.Add(point("item_spot_" + i, i * 6, 0, 12));
 				setup.landingObject.Add(point("item_landing_" + i, 2 + i * 2, 0, 25));
-				placed.Add(car(items[i], new Vector3(-20 - i * 5, 0, -20)));
+				placed.Add(car(items[i], new Vector3(i * 6, 0, 12)));
 			}
 			car("static_jeep_2", new Vector3(-10, 0, 0));
 			point("area_jeep2_pos", -10, 0, 0);

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public bool useGravity = true;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 		public Vector3 centerOfMass;
@@ -253,8 +252,7 @@ namespace UnityEngine
 		static void integrate(Rigidbody rb, float dt)
 		{
 			Vector3 v = rb.velocity;
-			if (rb.useGravity) v += gravity * dt;
-			v += (rb.force * (1f / rb.mass) + rb.acceleration) * dt;
+			v += gravity * dt + (rb.force * (1f / rb.mass) + rb.acceleration) * dt;
 			v = v * (1f / (1f + rb.drag * dt));
 			Vector3 w = rb.angularVelocity;
 			if ((rb.constraints & RigidbodyConstraints.FreezePosition) != 0) v = Vector3.zero;

@@ -115,7 +115,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
 		public float speed = 1f;
 	}
 
@@ -124,7 +123,7 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationState playing;
 
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { name = newName }; }
+		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState(); }
 		public AnimationState this[string stateName]
 		{
 			get {
