@@ -1484,6 +1484,7 @@ public class Motorcycle_Controller : MonoBehaviour
 				}
 			}
 		}
+		last_altitude = altitude;
 
 
 		if(finished == false && !hasCrashed)
@@ -1988,8 +1989,6 @@ public class Motorcycle_Controller : MonoBehaviour
 		// earlier would make every transition test compare a value with itself, and landings would
 		// never be detected.
 		lastFallingSpeed = fallingSpeed;
-
-		last_altitude = altitude;
 	}
 	
 	void doAirplane()
