@@ -25,6 +25,30 @@ public class ControlTests
 	}
 
 	[Fact]
+	public void DroppingBelowTwoAfterFlyingHighWarnsWithTheStallSoundThenClears()
+	{
+		Steps.Start("hoops");
+		Play.Frames(60);
+		Play.Frames(60, KeyCode.W);
+		Play.Frames(150);
+		Assert.True(Motorcycle_Controller.altitude > 2.5f);
+		Play.Move(0, 2.1f, 0);
+		Play.Frames(2);
+		Assert.Equal("Low Altitude!", Steps.Text("toast"));
+		Assert.True(stall().isPlaying);
+		Play.Frames(10);
+		Assert.False(stall().isPlaying);
+	}
+
+	static AudioSource stall()
+	{
+		foreach (AudioSource s in SoundHandler.self.GetComponents<AudioSource>()) {
+			if (s.clip == SoundHandler.self.clip_stall) return s;
+		}
+		return null;
+	}
+
+	[Fact]
 	public void TheThrottleMovesAboutOnePerSecondWithinItsRange()
 	{
 		Steps.Start("hoops");

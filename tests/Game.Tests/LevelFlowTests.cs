@@ -73,6 +73,22 @@ public class LevelFlowTests
 	}
 
 	[Fact]
+	public void TheNoFlyZoneCountsDownToAFailUnlessLeft()
+	{
+		Steps.Start("hoops");
+		Play.Frames(60);
+		Play.Frames(25, KeyCode.W);
+		Play.Move(41, 2, 0);
+		Play.Frames(5);
+		Play.Move(39, 2, 0);
+		Play.Frames(5);
+		Assert.Equal("Safe Zone", Steps.Text("toast"));
+		Play.Move(41, 2, 0);
+		Play.Frames(1200);
+		Assert.Equal("failed: You abandoned the mission!", Play.Result());
+	}
+
+	[Fact]
 	public void SinkingIntoTheSeaIsWaterlogged()
 	{
 		Steps.Start("hoops");

@@ -160,7 +160,7 @@ public class MissionTests
 			Play.Move(0, 2, 6 + i * 7);
 			Play.Frames(200, KeyCode.UpArrow);
 		}
-		Assert.True(LoopScript.did_get_all_loops);
+		Assert.Equal("[Points:" + TT.blue("3") + "/" + TT.blue("3") + "]", Steps.Text("mission_line"));
 		landAtExit();
 	}
 

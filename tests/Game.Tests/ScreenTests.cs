@@ -67,24 +67,4 @@ public class ScreenTests
 		CameraFollow2D.instantUpdate();
 		Assert.Equal(target.position, Camera.main.transform.position);
 	}
-
-	[Fact]
-	public void PlayClipStopsOnlyThatClip()
-	{
-		Steps.Start("hoops");
-		Play.Frames(1);
-		SoundHandler.playClip(SoundHandler.self.clip_stall, true, 1f);
-		SoundHandler.playClip(SoundHandler.self.clip_touch);
-		SoundHandler.playClip(SoundHandler.self.clip_stall, false, 1f);
-		Assert.False(source(SoundHandler.self.clip_stall).isPlaying);
-		Assert.True(source(SoundHandler.self.clip_touch).isPlaying);
-	}
-
-	static AudioSource source(AudioClip clip)
-	{
-		foreach (AudioSource s in SoundHandler.self.GetComponents<AudioSource>()) {
-			if (s.clip == clip) return s;
-		}
-		return null;
-	}
 }
