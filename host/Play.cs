@@ -21,7 +21,7 @@ public static class Play
 		Engine.isEditor = editor;
 		Engine.Hold();
 		Time.timeScale = 1f;
-		Engine.levelLoader = levelName => Scenes.Build(mission);
+		Engine.levelLoader = levelName => Scenes.Build(mission, level);
 		LevelManager.loadLevel(level);
 	}
 

@@ -13,7 +13,7 @@ public static class Scenes
 
 	static bool windy(string mission) { return mission == "parachute" || mission == "rescue"; }
 
-	public static void Build(string mission)
+	public static void Build(string mission, int level)
 	{
 		placed.Clear();
 		List<Collider> spikes = new List<Collider>();
@@ -53,6 +53,11 @@ public static class Scenes
 			setup.openDoorOnPickup = true;
 			setup.openDoorOnDropoff = true;
 			setup.hercUsesDropPoint = mission == "parachute";
+			// Level 3 hides a blockage before the exit, to be cleared with missiles.
+			setup.hercAlsoMissile = level == 3;
+			if (setup.hercAlsoMissile) {
+				missileTarget("blockage", new Vector3(0, 0.5f, 26));
+			}
 			placed.Add(pickup.gameObject);
 			if (mission != "freeplay") {
 				for (int i = 0; i < 2; i++) {
@@ -101,13 +106,7 @@ public static class Scenes
 			break;
 		case "missile":
 			setup.isMissile = true;
-			for (int i = 0; i < 2; i++) {
-				GameObject crate = box("crate_" + i, 0, new Vector3(i * 4, 0.5f, 20), Vector3.one, false);
-				crate.tag = "PhysObj";
-				crate.AddComponent<MeshRenderer>();
-				crate.AddComponent<Game_Missile>();
-				placed.Add(crate);
-			}
+			for (int i = 0; i < 2; i++) missileTarget("crate_" + i, new Vector3(i * 4, 0.5f, 20));
 			break;
 		case "nudge":
 			setup.isNudge = true;
@@ -170,6 +169,15 @@ public static class Scenes
 			Physics.IgnoreCollision(m.magnetObject.collider, spike);
 			foreach (Collider other in spikes) Physics.IgnoreCollision(spike, other);
 		}
+	}
+
+	static void missileTarget(string name, Vector3 position)
+	{
+		GameObject target = box(name, 0, position, Vector3.one, false);
+		target.tag = "PhysObj";
+		target.AddComponent<MeshRenderer>();
+		target.AddComponent<Game_Missile>();
+		placed.Add(target);
 	}
 
 	static void registerPrefabs()

@@ -46,6 +46,25 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void HercBlockageClearedWithMissilesThenTheExit()
+	{
+		Steps.Start("herc", 3);
+		Play.Frames(100);
+		Play.Move(0, 0.3f, 10);
+		Play.Frames(200);
+		Play.Frames(30, KeyCode.LeftArrow);
+		Play.Frames(100);
+		hover();
+		Play.Move(0, 1.5f, 22);
+		Play.Frames(60);
+		Assert.False(BoardingTriggers.exitTrigger.gameObject.activeSelf);
+		Play.Frames(1, KeyCode.Space);
+		Play.Frames(100);
+		Assert.True(BoardingTriggers.exitTrigger.gameObject.activeSelf);
+		landAtExit();
+	}
+
+	[Fact]
 	public void ParachuteDropAfterBoardingThenTheExit()
 	{
 		Steps.Start("parachute");

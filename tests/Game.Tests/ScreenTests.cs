@@ -55,6 +55,19 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void ALevelSetsItsSkyAndRain()
+	{
+		Steps.Start("hoops");
+		DeleteTestStuff setup = GameObject.Find("level_setup").GetComponent<DeleteTestStuff>();
+		setup.enableRain = true;
+		setup.skyDay = false;
+		setup.skyNight = true;
+		Play.Frames(1);
+		Assert.True(GameObject.Find("rain").activeSelf);
+		Assert.Equal(0f, GameObject.Find("sun").GetComponent<Light>().intensity);
+	}
+
+	[Fact]
 	public void TheCameraEasesUnlessCut()
 	{
 		Steps.Start("hoops");
