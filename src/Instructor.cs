@@ -42,8 +42,7 @@ public class Instructor : MonoBehaviour {
 	}
 	
 	public static void flash(string text, string icon, bool timed) {
-		show(text, icon);
-		framesLeft = -1;
+		flashIndefinite(text, icon);
 	}
 	
 	public static void hideAllInstruction() {

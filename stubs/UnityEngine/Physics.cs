@@ -225,8 +225,9 @@ namespace UnityEngine
 					if (a.isTrigger || b.isTrigger || (owner[i] != null && owner[i] == owner[k])) continue;
 					bool aMoves = owner[i] != null && !owner[i].isKinematic, bMoves = owner[k] != null && !owner[k].isKinematic;
 					if (!aMoves && !bMoves) continue;
-					if (!overlap(a.bounds, b.bounds) || isIgnored(a, b)) continue;
-					separate(a.bounds, b.bounds, aMoves ? owner[i] : null, bMoves ? owner[k] : null);
+					Bounds ba = a.bounds, bb = b.bounds;
+					if (!overlap(ba, bb) || isIgnored(a, b)) continue;
+					separate(ba, bb, aMoves ? owner[i] : null, bMoves ? owner[k] : null);
 				}
 			}
 

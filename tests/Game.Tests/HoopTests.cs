@@ -9,7 +9,7 @@ public class HoopTests
 	{
 		Steps.Start("hoops");
 		Play.Frames(60);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 2, 13);
 		Play.Frames(200, KeyCode.UpArrow);
 		Assert.True(Motorcycle_Controller.self.transform.position.z > 16f);

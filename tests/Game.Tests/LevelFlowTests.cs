@@ -55,7 +55,7 @@ public class LevelFlowTests
 	{
 		Steps.Start("hoops");
 		Play.Frames(60);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(-7.2f, 1, 10);
 		Play.Frames(100, KeyCode.LeftArrow);
 		Assert.Equal("failed: You crashed!", Play.Result());
@@ -77,7 +77,7 @@ public class LevelFlowTests
 	{
 		Steps.Start("hoops");
 		Play.Frames(60);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(41, 2, 0);
 		Play.Frames(5);
 		Play.Move(39, 2, 0);
@@ -103,7 +103,7 @@ public class LevelFlowTests
 	{
 		Steps.Start("hoops");
 		Play.Frames(60);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 2, 6);
 		Play.Frames(200, KeyCode.UpArrow);
 		Assert.Equal(1, LoopScript.currentId);

@@ -8,7 +8,7 @@ public class MissileTests
 	{
 		Steps.Start("missile");
 		Play.Frames(60);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
 		Play.Frames(200);
 	}
@@ -54,7 +54,7 @@ public class MissileTests
 		Assert.Equal("Too low!", Steps.Text("toast"));
 		Assert.Equal(0, Game_Missile.numPendingMissiles);
 
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
 		Play.Frames(5);
 		fire();

@@ -4,8 +4,6 @@ using Xunit;
 
 public class MissionTests
 {
-	static void hover() { Play.Frames(25, KeyCode.W); }
-
 	static void landAtExit()
 	{
 		Play.Move(0, 0.3f, 30);
@@ -54,7 +52,7 @@ public class MissionTests
 		Play.Frames(200);
 		Play.Frames(30, KeyCode.LeftArrow);
 		Play.Frames(100);
-		hover();
+		Steps.Hover();
 		Play.Move(0, 1.5f, 22);
 		Play.Frames(60);
 		Assert.False(BoardingTriggers.exitTrigger.gameObject.activeSelf);
@@ -84,7 +82,7 @@ public class MissionTests
 	{
 		Steps.Start("rescue");
 		Play.Frames(100);
-		hover();
+		Steps.Hover();
 		Play.Move(0, 1.2f, 20);
 		Play.Frames(200);
 		Play.Move(3, 1.2f, 20);
@@ -110,7 +108,7 @@ public class MissionTests
 	{
 		Steps.Start("transport");
 		Play.Frames(200);
-		hover();
+		Steps.Hover();
 		for (int i = 0; i < 2; i++) {
 			Play.Move(i * 6, 1.5f, 12);
 			Play.Frames(30);
@@ -126,7 +124,7 @@ public class MissionTests
 	{
 		Steps.Start("magnet");
 		Play.Frames(200);
-		hover();
+		Steps.Hover();
 		Play.Move(0, 1.6f, 12);
 		Play.Frames(100);
 		Play.Move(6, 1.6f, 12);
@@ -142,7 +140,7 @@ public class MissionTests
 	{
 		Steps.Start("missile");
 		Play.Frames(60);
-		hover();
+		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
 		Play.Frames(200);
 		Play.Frames(1, KeyCode.Space);
@@ -158,7 +156,7 @@ public class MissionTests
 	{
 		Steps.Start("nudge");
 		Play.Frames(200);
-		hover();
+		Steps.Hover();
 		for (int i = 0; i < 2; i++) {
 			Play.Move(i * 5, 1.8f, 9);
 			Play.Frames(20);
@@ -174,7 +172,7 @@ public class MissionTests
 	{
 		Steps.Start("hoops");
 		Play.Frames(60);
-		hover();
+		Steps.Hover();
 		for (int i = 0; i < 3; i++) {
 			Play.Move(0, 2, 6 + i * 7);
 			Play.Frames(200, KeyCode.UpArrow);

@@ -29,7 +29,7 @@ public class RadarTests
 		Steps.Start("rescue");
 		Play.Frames(5);
 		Assert.Equal(2, blips("blip_objective"));
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 1.2f, 20);
 		Play.Frames(100);
 		Assert.Equal(1, blips("blip_objective"));

@@ -9,7 +9,7 @@ public class ScreenTests
 	{
 		Steps.Start("transport");
 		Play.Frames(200);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
 		Play.Frames(30);
 		Play.Move(0, 2, 25);

@@ -20,7 +20,7 @@ public class SlipTests
 	{
 		Steps.Start("nudge");
 		Play.Frames(200);
-		Play.Frames(25, KeyCode.W);
+		Steps.Hover();
 		Play.Move(0, 1.8f, 9);
 		Play.Frames(20);
 		Play.Frames(250, KeyCode.UpArrow);

@@ -13,5 +13,8 @@ public static class Steps
 		Play.Start(mission, level);
 	}
 
+	/// <summary>Raises the throttle from nothing to the hover band.</summary>
+	public static void Hover() { Play.Frames(25, KeyCode.W); }
+
 	public static string Text(string objectName) { return GameObject.Find(objectName).GetComponent<TextMesh>().text; }
 }
