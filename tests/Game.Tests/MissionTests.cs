@@ -161,6 +161,13 @@ public class MissionTests
 			Play.Move(i * 5, 1.8f, 9);
 			Play.Frames(20);
 			Play.Frames(250, KeyCode.UpArrow);
+			if (i == 0) {
+				// The pickup pointer has moved on to the next target.
+				Assert.Equal(1, Game_Nudge.numNudged);
+				Vector3 next = GameObject.Find("nudge_target_1").transform.position;
+				Assert.Equal(next.x, BoardingTriggers.pickupTrigger.transform.position.x, 2);
+				Assert.Equal(next.z, BoardingTriggers.pickupTrigger.transform.position.z, 2);
+			}
 		}
 		Play.Frames(100);
 		Assert.Equal(2, Game_Nudge.numNudged);

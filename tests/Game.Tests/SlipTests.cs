@@ -1,4 +1,5 @@
-// The slips mended in the game's code: each test fails on the slip.
+// The slips mended in the game's code: each test fails on the slip (the nudge pointer is checked in
+// the nudge mission's test).
 using UnityEngine;
 using Xunit;
 
@@ -13,22 +14,6 @@ public class SlipTests
 		Vector3 jeep = GameObject.Find("static_jeep_3").transform.position;
 		Assert.Equal(spot.x, jeep.x, 1);
 		Assert.Equal(spot.z, jeep.z, 1);
-	}
-
-	[Fact]
-	public void AfterTheFirstNudgeThePointerMovesToTheNextTarget()
-	{
-		Steps.Start("nudge");
-		Play.Frames(200);
-		Steps.Hover();
-		Play.Move(0, 1.8f, 9);
-		Play.Frames(20);
-		Play.Frames(250, KeyCode.UpArrow);
-		Assert.Equal(1, Game_Nudge.numNudged);
-		Vector3 next = GameObject.Find("nudge_target_1").transform.position;
-		Vector3 pointer = BoardingTriggers.pickupTrigger.transform.position;
-		Assert.Equal(next.x, pointer.x, 2);
-		Assert.Equal(next.z, pointer.z, 2);
 	}
 
 	[Fact]
