@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class BoatScript : MonoBehaviour {
 	
 	/// <summary>
-	/// Boats are never removed from this list; cleanup assumes every entry is still alive.
+	/// The loaded scene's boats, added in Start; LevelManager empties the list once cleanup has run.
 	/// </summary>
 	static public List<BoatScript> boats = new List<BoatScript>();
 	public float speed = 1;

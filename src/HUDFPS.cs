@@ -25,9 +25,9 @@ public class HUDFPS : MonoBehaviour
 	void Update()
 	{
 		timeleft	-= Time.deltaTime;
-		// Adds an instantaneous rate scaled by timeScale; at timeScale 0 every sample adds 0, so
-		// the display reads 0 FPS.
-		accum		+= Time.timeScale / Time.deltaTime;
+		// Adds an instantaneous rate scaled by timeScale; while paused deltaTime is 0 too, so a
+		// paused frame adds 0 and the interval waits for the game to resume.
+		accum		+= Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
 		++frames;
 			
 		// Interval ended - update GUI text and start new interval

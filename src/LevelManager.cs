@@ -24,6 +24,7 @@ public class LevelManager {
 		DeleteTestStuff.cleanup();
 		BoardingTriggers.cleanup();
 		BoatScript.cleanup();
+		BoatScript.boats.Clear();
 		Game_Drive.cleanup();
 		Game_Grabbing.cleanUp();
 		Game_Herc.cleanUp();
@@ -47,9 +48,14 @@ public class LevelManager {
 		Moo_Brief.shownOneBrief = true;
 		
 		Application.LoadLevel("level" + levelID);
-		
+	}
+	
+	/// <summary>
+	/// The new scene is there once LoadLevel's frame has ended: its points and brief are read then.
+	/// </summary>
+	public static void RegisterSceneDidLoad() {
 		AirportManager.findPoints();
-		BriefReader.setValuesForLevel(levelID);
+		BriefReader.setValuesForLevel(currentLevelID);
 	}
 	
 	public static void RegisterLevelDidLoad() {

@@ -18,6 +18,10 @@ public class LevelScript : MonoBehaviour {
 		shown_hint_intro = false;
 	}
 	
+	void OnLevelWasLoaded(int level) {
+		LevelManager.RegisterSceneDidLoad();
+	}
+	
 	void FixedUpdate() {
 		if (LevelManager.playing) {
 			shown_hint_intro = true;

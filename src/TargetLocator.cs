@@ -36,6 +36,7 @@ public class TargetLocator {
 	public static void registerTarget(Game_Missile target) {
 		if (targets.IndexOf(target) == -1) {
 			targets.Add(target);
+			MeshRadar.registerTarget(target.gameObject, true, false, false, false, false);
 		}
 	}
 	

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float deltaTime { get { return 0.02f; } }
+		public static float deltaTime { get { return 0.02f * timeScale; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float timeScale = 1f;
 	}
@@ -90,7 +90,7 @@ namespace UnityEngine
 	{
 		public static bool isEditor { get { return Engine.isEditor; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		/// <summary>Destroys the scene's objects and has the host build the named level.</summary>
+		/// <summary>Destroys the scene's objects and has the host build the named level, after the current frame.</summary>
 		public static void LoadLevel(string levelName) { Engine.loadLevel(levelName); }
 		public static void Quit() { Engine.quit = true; }
 	}
