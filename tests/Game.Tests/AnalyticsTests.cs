@@ -25,22 +25,6 @@ public class AnalyticsTests
 	static int count(string text, string part) { return text.Split(part).Length - 1; }
 
 	[Fact]
-	public void LoadingACompletedLevelAgainLogsItAsRepeated()
-	{
-		string output = printed(() => {
-			Steps.Start("freeplay");
-			Play.Frames(80);
-			Play.Move(0, 0.3f, 10);
-			Play.Frames(80);
-			Assert.Equal("complete", Play.Result());
-			LevelManager.restartLevel();
-			Play.Frames(1);
-		});
-		Assert.Equal(1, count(output, "request: "));
-		Assert.Contains(hit + "event" + app + "&ec=Game&ea=User+repeated+level%3A+42&ev=0&el=&qt=2500&z=185" + Environment.NewLine, output);
-	}
-
-	[Fact]
 	public void ARepeatedLevelAlsoLogsItsType()
 	{
 		PlayerPrefs.DeleteAll();

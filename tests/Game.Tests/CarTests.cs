@@ -43,7 +43,7 @@ public class CarTests
 	static Vector3 at(string name) { return GameObject.Find(name).transform.position; }
 
 	[Fact]
-	public void TheThrottleDrivesTheJeepForwardAndTheArrowsSteerIt()
+	public void TheThrottleDrivesTheJeepTheArrowsSteerItAndAfterACrashTheThrottleRestarts()
 	{
 		CarScript jeep = levelCar("static_jeep_1", "drive");
 		Play.Frames(50, KeyCode.W);
@@ -53,6 +53,14 @@ public class CarTests
 		Assert.True(jeep.transform.forward.x > 0.3f);
 		Play.Frames(80, KeyCode.LeftArrow);
 		Assert.True(jeep.transform.forward.x < -0.3f);
+
+		jeep.transform.position = new Vector3(0, 0.3f, 0);
+		Play.Frames(40);
+		Assert.Equal("failed: ", Play.Result());
+		Play.Frames(1, KeyCode.S);
+		Play.Frames(50);
+		Assert.Equal("playing", Play.Result());
+		Assert.True(LevelManager.playing);
 	}
 
 	[Fact]

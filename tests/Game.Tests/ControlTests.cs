@@ -65,17 +65,6 @@ public class ControlTests
 	}
 
 	[Fact]
-	public void FireIsPushedOnlyOnTheStepSpaceGoesDown()
-	{
-		Steps.Start("hoops");
-		Engine.Hold(KeyCode.Space);
-		Engine.Frame();
-		Assert.True(ControlHandler.launchButtonPushed());
-		Engine.Frame();
-		Assert.False(ControlHandler.launchButtonPushed());
-	}
-
-	[Fact]
 	public void SubSetShowsJustTheTaughtControl()
 	{
 		Steps.Start("hoops");

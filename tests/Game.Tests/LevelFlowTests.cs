@@ -39,18 +39,6 @@ public class LevelFlowTests
 	}
 
 	[Fact]
-	public void LevelMaxNeverFalls()
-	{
-		Steps.Start("freeplay");
-		PlayerPrefs.SetInt("levelMax", 50);
-		Play.Frames(80);
-		Play.Move(0, 0.3f, 10);
-		Play.Frames(80);
-		Assert.Equal("complete", Play.Result());
-		Assert.Equal(50, PlayerPrefs.GetInt("levelMax", 0));
-	}
-
-	[Fact]
 	public void ACrashFailsOnceAndTheThrottleRestartsTheLevel()
 	{
 		Steps.Start("hoops");
@@ -127,8 +115,10 @@ public class LevelFlowTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal("Exit?", Steps.Text("exit_screen"));
 		int fixedSteps = Motorcycle_Controller.getFixedFrameCount();
-		Play.Frames(10);
+		float throttle = ControlHandler.throttleAmount;
+		Play.Frames(10, KeyCode.W);
 		Assert.Equal(fixedSteps, Motorcycle_Controller.getFixedFrameCount());
+		Assert.Equal(throttle, ControlHandler.throttleAmount);
 
 		Play.Frames(1, KeyCode.Return);
 		Assert.Equal(1f, Time.timeScale);

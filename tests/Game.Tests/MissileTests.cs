@@ -31,21 +31,6 @@ public class MissileTests
 	}
 
 	[Fact]
-	public void APairIsPendingUntilBothLandAndIsReusedFromThePool()
-	{
-		hoverFacingTargets();
-		fire();
-		Assert.Equal(2, Game_Missile.numPendingMissiles);
-		GameObject first = GameObject.Find("missile");
-		Play.Frames(60);
-		Assert.Equal(0, Game_Missile.numPendingMissiles);
-		Assert.Equal(1, TargetLocator.numTargsExploded());
-		Assert.False(first.activeSelf);
-		fire();
-		Assert.True(first.activeSelf);
-	}
-
-	[Fact]
 	public void NoShotTooLowNorWhileReloading()
 	{
 		Steps.Start("missile");

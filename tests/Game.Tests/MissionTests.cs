@@ -140,14 +140,17 @@ public class MissionTests
 	{
 		Steps.Start("missile");
 		Play.Frames(60);
+		Assert.Equal(2, RadarTests.blips("blip_objective"));
 		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
 		Play.Frames(200);
 		Play.Frames(1, KeyCode.Space);
 		Play.Frames(60);
+		Assert.Equal(1, RadarTests.blips("blip_objective"));
 		Play.Frames(1, KeyCode.Space);
 		Play.Frames(100);
 		Assert.Equal(2, TargetLocator.numTargsExploded());
+		Assert.Equal(0, RadarTests.blips("blip_objective"));
 		landAtExit();
 	}
 
@@ -192,9 +195,11 @@ public class MissionTests
 	public void FreeplayEndsOnStoppingInThePickupArea()
 	{
 		Steps.Start("freeplay");
+		PlayerPrefs.SetInt("levelMax", 50);
 		Play.Frames(80);
 		Play.Move(0, 0.3f, 10);
 		Play.Frames(80);
 		Assert.Equal("complete", Play.Result());
+		Assert.Equal(50, PlayerPrefs.GetInt("levelMax", 0));
 	}
 }

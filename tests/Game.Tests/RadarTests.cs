@@ -6,7 +6,7 @@ public class RadarTests
 {
 	static Transform radar { get { return MooHud.self.radar_quad.transform; } }
 
-	static int blips(string kind)
+	internal static int blips(string kind)
 	{
 		int count = 0;
 		foreach (Transform b in radar) {

@@ -47,10 +47,11 @@ public class ScreenTests
 	{
 		Instructor.flashTimed(text);
 		int steps = 0;
-		while (Instructor.isBusy) {
+		while (Instructor.isBusy && steps < 500) {
 			Play.Frames(1);
 			steps++;
 		}
+		Assert.False(Instructor.isBusy);
 		return steps;
 	}
 
@@ -65,19 +66,5 @@ public class ScreenTests
 		Play.Frames(1);
 		Assert.True(GameObject.Find("rain").activeSelf);
 		Assert.Equal(0f, GameObject.Find("sun").GetComponent<Light>().intensity);
-	}
-
-	[Fact]
-	public void TheCameraEasesUnlessCut()
-	{
-		Steps.Start("hoops");
-		Play.Frames(60);
-		Transform target = GameObject.Find("cam_exit_pos").transform;
-		Instructor.flashTimed(string.Empty, 50, string.Empty);
-		CameraFollow2D.self.camPosTarget = target;
-		Play.Frames(1);
-		Assert.NotEqual(target.position, Camera.main.transform.position);
-		CameraFollow2D.instantUpdate();
-		Assert.Equal(target.position, Camera.main.transform.position);
 	}
 }

@@ -25,7 +25,8 @@ public class SlipTests
 		Play.Move(0, 0.3f, 10);
 		Play.Frames(200);
 		Play.Frames(30, KeyCode.LeftArrow);
-		while (Steps.Text("instruction") != "Get to the landing area!") Play.Frames(1);
+		for (int i = 0; i < 300 && Steps.Text("instruction") != "Get to the landing area!"; i++) Play.Frames(1);
+		Assert.Equal("Get to the landing area!", Steps.Text("instruction"));
 		Play.Frames(2, KeyCode.LeftArrow);
 		Assert.Equal(string.Empty, Steps.Text("instruction"));
 	}
