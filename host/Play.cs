@@ -1,5 +1,5 @@
 // Plays Unity's part: loads a mission's level through the game's LevelManager and runs the player
-// loop on commands, one a line: hold KEY[+KEY...] N, wait N, move X Y Z, quit.
+// loop on commands, one a line: hold KEY[+KEY...] N, wait N, move X Y Z, show NAME [NAME...], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -58,6 +58,9 @@ public static class Play
 		case "move":
 			Move(number(w[1]), number(w[2]), number(w[3]));
 			break;
+		case "show":
+			for (int i = 1; i < w.Length; i++) show(w[i]);
+			break;
 		case "quit":
 			return false;
 		default:
@@ -68,6 +71,34 @@ public static class Play
 	}
 
 	static float number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static string fixed2(float f) { return f.ToString("F2", CultureInfo.InvariantCulture); }
+
+	/// <summary>Prints what the screen would show of the named scene objects, or of the radar's blips;
+	/// changes nothing.</summary>
+	static void show(string name)
+	{
+		if (name == "radar") {
+			Transform radar = MooHud.self.radar_quad.transform;
+			if (radar.childCount == 0) Console.WriteLine("radar: no blips");
+			foreach (Transform blip in radar) Console.WriteLine("radar: " + blip.name + " at " + blip.localPosition);
+			return;
+		}
+		bool found = false;
+		foreach (GameObject g in Engine.SceneObjects()) {
+			if (g.name != name) continue;
+			found = true;
+			string line = name + ": " + (g.activeInHierarchy ? "active" : "inactive") + " at " + g.transform.position
+				+ " heading " + g.transform.eulerAngles.y.ToString("F0", CultureInfo.InvariantCulture);
+			if (g.rigidbody != null) line += ", speed " + fixed2(g.rigidbody.velocity.magnitude);
+			Renderer renderer = g.GetComponent<Renderer>();
+			if (renderer != null) line += renderer.enabled ? ", drawn" : ", not drawn";
+			Light light = g.GetComponent<Light>();
+			if (light != null) line += ", intensity " + fixed2(light.intensity);
+			Console.WriteLine(line);
+		}
+		if (!found) Console.WriteLine(name + ": not there");
+	}
 
 	public static string Result()
 	{

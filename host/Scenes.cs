@@ -34,6 +34,14 @@ public static class Scenes
 		setup.cam_exit_looktarg = point("cam_exit_look", 0, 0, 30);
 		setup.droppoint = trigger("droppoint", "DropZone", new Vector3(0, 2, 25), new Vector3(4, 4, 4));
 
+		// BriefReader's level 20: "It's dark, it's windy, it's raining".
+		if (level == 20) {
+			setup.skyDay = false;
+			setup.skyNight = true;
+			setup.dayNight = 0;
+			setup.enableRain = true;
+		}
+
 		buildWorld(mission);
 		BoardingTriggers pickup = boarding("pickup", "Boarding_1", new Vector3(0, 0.2f, 10));
 		pickup.isPickupTrigger = true;
@@ -90,6 +98,7 @@ public static class Scenes
 			point("waypoint_0", -20, 0, 0).transform.parent = route.transform;
 			point("waypoint_1", -10, 0, 0).transform.parent = route.transform;
 			setup.pathJeep2 = "route_jeep_2";
+			setup.jeep2PauseForItem.Add(0);
 			car("static_jeep_3", new Vector3(15, 0, -15));
 			point("area_jeep3_pos", 15, 0, -5);
 			break;
@@ -150,7 +159,7 @@ public static class Scenes
 			airport.transform.FindChild("mid_point").gameObject.SetActive(false);
 			airport.transform.FindChild("end_point").gameObject.SetActive(false);
 		}
-		if (windy(mission)) {
+		if (windy(mission) || level == 20) {
 			GameObject wind = point("wind_point", -10, 5, 0);
 			wind.transform.parent = airport.transform;
 			wind.transform.forward = Vector3.right;

@@ -56,7 +56,7 @@ public class CarTests
 
 		jeep.transform.position = new Vector3(0, 0.3f, 0);
 		Play.Frames(40);
-		Assert.Equal("failed: ", Play.Result());
+		Assert.StartsWith("failed: ", Play.Result());
 		Play.Frames(1, KeyCode.S);
 		Play.Frames(50);
 		Assert.Equal("playing", Play.Result());
@@ -67,6 +67,8 @@ public class CarTests
 	public void AJeepFollowsItsTwoWaypointRouteAndLoops()
 	{
 		CarScript jeep = levelCar("static_jeep_2");
+		// The scene holds jeep 2 at its first waypoint until the first item is delivered.
+		Game_Grabbing.numDropped = 1;
 		Assert.True(reaches(jeep, at("waypoint_0"), 250));
 		Assert.True(reaches(jeep, at("waypoint_1"), 250));
 		Assert.True(reaches(jeep, at("waypoint_0"), 250));
