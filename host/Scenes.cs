@@ -11,7 +11,8 @@ public static class Scenes
 	/// <summary>The mission's objects, printed once at the start.</summary>
 	public static List<GameObject> placed = new List<GameObject>();
 
-	static bool windy(string mission) { return mission == "parachute" || mission == "rescue"; }
+	/// <summary>Level 20's brief says "it's windy" whatever the mission.</summary>
+	static bool windy(string mission, int level) { return mission == "parachute" || mission == "rescue" || level == 20; }
 
 	public static void Build(string mission, int level)
 	{
@@ -159,7 +160,7 @@ public static class Scenes
 			airport.transform.FindChild("mid_point").gameObject.SetActive(false);
 			airport.transform.FindChild("end_point").gameObject.SetActive(false);
 		}
-		if (windy(mission) || level == 20) {
+		if (windy(mission, level)) {
 			GameObject wind = point("wind_point", -10, 5, 0);
 			wind.transform.parent = airport.transform;
 			wind.transform.forward = Vector3.right;

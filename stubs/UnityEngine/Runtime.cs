@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float deltaTime { get { return 0.02f * timeScale; } }
+		public static float deltaTime { get { return fixedDeltaTime * timeScale; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float timeScale = 1f;
 	}
