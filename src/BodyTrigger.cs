@@ -21,7 +21,8 @@ public class BodyTrigger : MonoBehaviour {
 	int inTriggerCount = 0;
 	
 	void OnTriggerExit (Collider obj) {
-		if (obj.gameObject.tag == "OOBTrigger") {
+		// A trigger entered before play began was never counted, so its exit is not either.
+		if (obj.gameObject.tag == "OOBTrigger" && inTriggerCount > 0) {
 			inTriggerCount --;
 			if (inTriggerCount == 0) {
 				Motorcycle_Controller.self.outNoFlyZone();

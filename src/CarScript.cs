@@ -669,9 +669,9 @@ public class CarScript : MonoBehaviour {
 		}
 		else
 		{
-			// This restores standard gravity whenever sticky mode is off. The assignment happens
+			// This restores standard gravity once no car is in sticky mode. The assignment happens
 			// only when the y component differs from -9.8.
-			if (Physics.gravity.y != -9.8f)
+			if (Physics.gravity.y != -9.8f && !allCars.Exists(delegate(CarScript c) { return c != null && c.m_sticky; }))
 			{
 				Physics.gravity = new Vector3(0f,-9.8f,0f);
 			}
@@ -876,7 +876,7 @@ public class CarScript : MonoBehaviour {
 	private float getRoll()
 	{
 		Quaternion raw = rigidbody.rotation;
-		return Mathf.Atan2( 2*(raw.x*raw.y + raw.w*raw.z), raw.w*raw.w + raw.x*raw.x - raw.y*raw.y - raw.z*raw.z );
+		return Mathf.Atan2( 2*(raw.x*raw.y + raw.w*raw.z), raw.w*raw.w + raw.x*raw.x - raw.y*raw.y - raw.z*raw.z ) * Mathf.Rad2Deg;
 	}
 	
 	/// <summary>

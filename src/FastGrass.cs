@@ -86,7 +86,8 @@ public class FastGrass : MonoBehaviour {
 	}
 
 	void Reset(){
-		updateOffsets();
+		// The editor sends Reset before Start has read the particles.
+		if(_particles!=null){updateOffsets();}
 	}
 	void updateOffsets(){
 		Rect[] m_Rects = new Rect[ _particles.Length ];

@@ -170,6 +170,7 @@ public class Game_Grabbing:MonoBehaviour
 				rigidbody.isKinematic=true;
 			}else
 			{
+				rigidbody.isKinematic=false;
 				rigidbody.velocity=Vector3.zero;
 				rigidbody.angularVelocity=Vector3.zero;
 			}
@@ -199,7 +200,8 @@ public class Game_Grabbing:MonoBehaviour
 		if(DeleteTestStuff.current.isTransport==false) {return;}
 		if(Motorcycle_Controller.self==null) {return;}
 		
-		if(triggerTakeItMessage>-1)
+		// The static countdowns are shared, so only the first registered object steps them.
+		if(triggerTakeItMessage>-1 && cleanupList.IndexOf(this)==0)
 		{
 			triggerTakeItMessage--;
 			if(triggerTakeItMessage==-1)
@@ -251,7 +253,7 @@ public class Game_Grabbing:MonoBehaviour
 		
 		// This countdown pauses while an instruction is showing, so the landing message never
 		// overlaps it.
-		if(Instructor.isBusy==false && triggerLandSafely>-1)
+		if(Instructor.isBusy==false && triggerLandSafely>-1 && cleanupList.IndexOf(this)==0)
 		{
 			triggerLandSafely--;
 			if(triggerLandSafely==-1)
@@ -278,7 +280,7 @@ public class Game_Grabbing:MonoBehaviour
 			}
 		}
 		
-		if(Instructor.isBusy==false && triggerNextOne>-1)
+		if(Instructor.isBusy==false && triggerNextOne>-1 && cleanupList.IndexOf(this)==0)
 		{
 			triggerNextOne--;
 			if(triggerNextOne==-1)

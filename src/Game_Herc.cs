@@ -856,7 +856,7 @@ public class Game_Herc : MonoBehaviour {
 	
 	void unparent() {
 		gameObject.SetActive(true);
-		transform.position = Motorcycle_Controller.self.firstTartetObject.transform.position;
+		transform.position = Motorcycle_Controller.self.finalTargetObject.transform.position;
 		myState = charState.exiting;
 		stuckToPlane = false;
 	}

@@ -25,6 +25,7 @@ public class LevelManager {
 		BoardingTriggers.cleanup();
 		BoatScript.cleanup();
 		BoatScript.boats.Clear();
+		CarScript.allCars.Clear();
 		Game_Drive.cleanup();
 		Game_Grabbing.cleanUp();
 		Game_Herc.cleanUp();

@@ -128,4 +128,29 @@ public class CarTests
 		float otherSide = leansLeft ? car.slideFactorFRtarg + car.slideFactorRRtarg : car.slideFactorFLtarg + car.slideFactorRLtarg;
 		Assert.True(leaningSide < otherSide - 0.5f);
 	}
+
+	[Fact]
+	public void ACarInStickyModeKeepsGravityAlongItsDownUntilItLeavesIt()
+	{
+		CarScript car = levelCar("static_jeep_1");
+		car.m_sticky = true;
+		Play.Frames(1);
+		Vector3 sticky = Physics.gravity;
+		car.m_sticky = false;
+		Play.Frames(1);
+		Assert.True(sticky.y < -100f);
+		Assert.Equal(-9.8f, Physics.gravity.y);
+	}
+
+	[Fact]
+	public void ACarRolledInTheAirIsTurnedBackTowardLevel()
+	{
+		CarScript car = levelCar("static_jeep_3");
+		Play.Frames(50);
+		car.transform.position += Vector3.up * 5;
+		car.transform.rotation = Quaternion.AngleAxis(30, car.transform.forward) * car.transform.rotation;
+		Play.Frames(10);
+		float roll = car.transform.localEulerAngles.z;
+		Assert.True(roll < 20 || roll > 340);
+	}
 }

@@ -64,7 +64,13 @@ public class LevelFlowTests
 	public void TheNoFlyZoneCountsDownToAFailUnlessLeft()
 	{
 		Steps.Start("hoops");
-		Play.Frames(60);
+		// A zone the chinook starts in is entered before play begins, and left after.
+		GameObject zone = GameObject.Find("no_fly_zone");
+		Vector3 spot = zone.transform.position;
+		zone.transform.position = Vector3.zero;
+		Play.Frames(1);
+		zone.transform.position = spot;
+		Play.Frames(59);
 		Steps.Hover();
 		Play.Move(41, 2, 0);
 		Play.Frames(5);

@@ -4,10 +4,11 @@ using Xunit;
 
 public class MissionTests
 {
-	static void landAtExit()
+	/// <summary>Passengers of the herc and parachute missions walk off first.</summary>
+	static void landAtExit(int frames = 100)
 	{
 		Play.Move(0, 0.3f, 30);
-		Play.Frames(100);
+		Play.Frames(frames);
 		Assert.Equal("complete", Play.Result());
 	}
 
@@ -40,7 +41,11 @@ public class MissionTests
 		Play.Move(0, 0.3f, 10);
 		Play.Frames(700);
 		Assert.Equal(Game_Herc.gameState.flight, Game_Herc.gState);
-		landAtExit();
+		Play.Move(0, 0.3f, 30);
+		Play.Frames(100);
+		Assert.Equal("playing", Play.Result());
+		Play.Frames(200);
+		Assert.Equal("complete", Play.Result());
 	}
 
 	[Fact]
@@ -59,7 +64,7 @@ public class MissionTests
 		Play.Frames(1, KeyCode.Space);
 		Play.Frames(100);
 		Assert.True(BoardingTriggers.exitTrigger.gameObject.activeSelf);
-		landAtExit();
+		landAtExit(300);
 	}
 
 	[Fact]
@@ -74,7 +79,7 @@ public class MissionTests
 		Play.Move(0, 2, 25);
 		Play.Frames(300);
 		Assert.True(LevelScript.canLand);
-		landAtExit();
+		landAtExit(300);
 	}
 
 	[Fact]
@@ -108,14 +113,20 @@ public class MissionTests
 	{
 		Steps.Start("transport");
 		Play.Frames(200);
+		GameObject jeep = GameObject.Find("static_jeep_1");
+		jeep.GetComponent<Game_Grabbing>().landingObject = null;
 		Steps.Hover();
 		for (int i = 0; i < 2; i++) {
 			Play.Move(i * 6, 1.5f, 12);
-			Play.Frames(30);
+			Play.Frames(10);
+			Play.Move(0, 2, 20);
+			Play.Frames(60);
 			Play.Move(0, 2, 25);
 			Play.Frames(320);
 		}
 		Assert.Equal(2, Game_Grabbing.numDropped);
+		// Without a landing spot the jeep falls where it was let go.
+		Assert.True(jeep.transform.position.y < 0.5f);
 		landAtExit();
 	}
 

@@ -11,13 +11,17 @@ public class ScreenTests
 		Play.Frames(200);
 		Steps.Hover();
 		Play.Move(0, 1.5f, 12);
-		Play.Frames(30);
+		Play.Frames(10);
+		Play.Move(0, 2, 20);
+		Play.Frames(60);
 		Play.Move(0, 2, 25);
 		Play.Frames(2);
 		Assert.True(Instructor.isBusy);
 		Assert.Equal(GameObject.Find("cam_dropping_pos").transform.position, Camera.main.transform.position);
-		Play.Frames(300);
+		Play.Frames(248);
 		Assert.False(Instructor.isBusy);
+		Assert.Equal(string.Empty, Steps.Text("toast"));
+		Play.Frames(100);
 		Assert.Equal("Get the next item...", Steps.Text("toast"));
 	}
 
