@@ -201,7 +201,8 @@ public class Game_Grabbing:MonoBehaviour
 		if(Motorcycle_Controller.self==null) {return;}
 		
 		// The static countdowns are shared, so only the first registered object steps them.
-		if(triggerTakeItMessage>-1 && cleanupList.IndexOf(this)==0)
+		bool stepsCountdowns=cleanupList.IndexOf(this)==0;
+		if(triggerTakeItMessage>-1 && stepsCountdowns)
 		{
 			triggerTakeItMessage--;
 			if(triggerTakeItMessage==-1)
@@ -253,7 +254,7 @@ public class Game_Grabbing:MonoBehaviour
 		
 		// This countdown pauses while an instruction is showing, so the landing message never
 		// overlaps it.
-		if(Instructor.isBusy==false && triggerLandSafely>-1 && cleanupList.IndexOf(this)==0)
+		if(Instructor.isBusy==false && triggerLandSafely>-1 && stepsCountdowns)
 		{
 			triggerLandSafely--;
 			if(triggerLandSafely==-1)
@@ -280,7 +281,7 @@ public class Game_Grabbing:MonoBehaviour
 			}
 		}
 		
-		if(Instructor.isBusy==false && triggerNextOne>-1 && cleanupList.IndexOf(this)==0)
+		if(Instructor.isBusy==false && triggerNextOne>-1 && stepsCountdowns)
 		{
 			triggerNextOne--;
 			if(triggerNextOne==-1)
