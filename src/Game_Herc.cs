@@ -156,7 +156,6 @@ public class Game_Herc : MonoBehaviour {
 		if(doneEnding) return;
 		if(!DeleteTestStuff.current.hercUsesDropPoint) return;
 		doneEnding = true;
-		doneEnding = true;
 		int tDelay = 120;
 		BoardingTriggers.exitTrigger.gameObject.SetActive(true);
 		// The pickup trigger is moved onto the exit trigger's position, so anything later that
@@ -275,10 +274,9 @@ public class Game_Herc : MonoBehaviour {
 				}
 			}
 			if(delayOver) {
-				// Despite its name, msqr holds the speed itself, not its square; stopped means
-				// speed below 1.
-				float msqr = Motorcycle_Controller.self.body.velocity.magnitude;
-				bool stopped = msqr < 1f;
+				// Stopped means speed below 1.
+				float speed = Motorcycle_Controller.self.body.velocity.magnitude;
+				bool stopped = speed < 1f;
 #region unboarded passengers hint
 				if(LevelManager.currentLevelID < 2 && !shownHintGoBack) {
 					float d0 = (Motorcycle_Controller.self.transform.position - BoardingTriggers.pickupTrigger.transform.position).magnitude;
@@ -497,8 +495,8 @@ public class Game_Herc : MonoBehaviour {
 				
 			}
 			
-			float msqr = Motorcycle_Controller.self.body.velocity.magnitude;
-			bool stopped = msqr < 1f;
+			float speed = Motorcycle_Controller.self.body.velocity.magnitude;
+			bool stopped = speed < 1f;
 			// The same below-1 speed test as in the pickup area starts the unpinch toward the
 			// exit.
 			if(BoardingTriggers.inExitArea && stopped) {
@@ -577,8 +575,8 @@ public class Game_Herc : MonoBehaviour {
 			}
 			// From level 1 on, a strong stick input completes the level without waiting for
 			// passengers to exit.
-			bool wigw = (LevelManager.currentLevelID >= 1 && (ControlHandler.horzAmount > 0.74f || ControlHandler.vertAmount > 0.8f));
-			if(numPassengersBoarded == maxPassengers || wigw) {
+			bool wiggled = (LevelManager.currentLevelID >= 1 && (ControlHandler.horzAmount > 0.74f || ControlHandler.vertAmount > 0.8f));
+			if(numPassengersBoarded == maxPassengers || wiggled) {
 				finishSubPinch();
 				gState = gameState.finished;
 				LevelManager.LevelComplete();
@@ -641,8 +639,6 @@ public class Game_Herc : MonoBehaviour {
 		
 		shownReverse = false;
 		hiddenReverse = false;
-		
-		lastInExitArea = false;
 		
 		lastInExitArea = false;
 		
@@ -715,10 +711,10 @@ public class Game_Herc : MonoBehaviour {
 				// For i = 0..n-1 this gives angles between 0 and 1/pi radians, and x and z both
 				// use Sin, so the parachuters fan along a diagonal line. Each one also sits 0.05
 				// lower than the one before.
-				float angle = ((float)i / (float)maxPassengers) / Mathf.PI * 2f;
+				float angle = ((float)i / maxPassengers) / Mathf.PI * 2f;
 				float x = Mathf.Sin(angle) * height;
 				float z = Mathf.Sin(angle) * height;
-				float h2 = (float)i * -0.05f;
+				float h2 = i * -0.05f;
 				newGuy.transform.position = new Vector3(x, h2, z) + Motorcycle_Controller.self.transform.position;
 			}
 		}
@@ -821,8 +817,7 @@ public class Game_Herc : MonoBehaviour {
 		if(!Motorcycle_Controller.self.body.isKinematic) {
 			Motorcycle_Controller.self.body.isKinematic = true;
 		}
-		bool result = pinchTowardsTrigger(inGo, Motorcycle_Controller.self.body);
-		return result;
+		return pinchTowardsTrigger(inGo, Motorcycle_Controller.self.body);
 	}
 	
 	static void finishSubPinch() {
@@ -865,7 +860,7 @@ public class Game_Herc : MonoBehaviour {
 	/// Walk points are named "ctarg_N". Boarding counts N down toward finalTargetObject, and
 	/// exiting counts N up toward firstTartetObject.
 	/// </summary>
-	public GameObject getNearsetTargPoint(bool decrement = false, bool exiting = false) {
+	public GameObject getNearestTargPoint(bool decrement = false, bool exiting = false) {
 		if(exiting) {
 			if(decrement) {
 				if(waypointTargID < 10) {
@@ -924,7 +919,7 @@ public class Game_Herc : MonoBehaviour {
 		// reached within a squared distance of 0.05.
 		if(fC % 8 == 0 || targetObject == null) {
 			if(targetObject == null) {
-				targetObject = getNearsetTargPoint(reverse);
+				targetObject = getNearestTargPoint(reverse);
 			}
 			if(targetObject == null) {
 				Debug.LogError ("Game_Herc: Couldn't find a target object on obj:");
@@ -935,12 +930,12 @@ public class Game_Herc : MonoBehaviour {
 			if(distSqr < 0.05f) {
 				if(!reverse) {
 					if(targetObject != Motorcycle_Controller.self.finalTargetObject) {
-						targetObject = getNearsetTargPoint (true);
+						targetObject = getNearestTargPoint (true);
 					}
 				}
 				if(reverse) {
 					if(targetObject != Motorcycle_Controller.self.firstTartetObject) {
-						targetObject = getNearsetTargPoint (true, reverse);
+						targetObject = getNearestTargPoint (true, reverse);
 					}
 				}
 			}
@@ -966,7 +961,6 @@ public class Game_Herc : MonoBehaviour {
 				Vector3 targPos = new Vector3(targetObject.transform.position.x, transform.position.y, targetObject.transform.position.z);
 				transform.LookAt(targPos);
 				
-				float heightDiff = Mathf.Abs(targetObject.transform.position.y - transform.position.y);
 				// Passengers start walking 0.8 seconds apart by myId once the pinch has finished.
 				if(control_pinch_time != -1 && Time.time > control_pinch_time + (myId * 0.8f)) {
 					_myState = charState.running;
@@ -1046,8 +1040,8 @@ public class Game_Herc : MonoBehaviour {
 	void doWalk() {
 		// Random speeds between 1.4 and 1.8 keep the walk cycles from playing in lockstep.
 		float speedMod = 1.4f + Random.value * 0.4f;
-		AnimationState idleAnim = animation.PlayQueued("walk", QueueMode.PlayNow);
-		idleAnim.speed = speedMod;
+		AnimationState walkAnim = animation.PlayQueued("walk", QueueMode.PlayNow);
+		walkAnim.speed = speedMod;
 	}
 	
 	void doIdle() {
