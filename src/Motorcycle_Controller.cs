@@ -628,7 +628,6 @@ public class Motorcycle_Controller : MonoBehaviour
 				midChainPos.y += -0.2f;
 			}
 
-			Vector3 deltaloc = ( midChainPos-vanityObject.transform.position );
 
 			vanityObject.transform.position = midChainPos;
 		}
@@ -946,7 +945,7 @@ public class Motorcycle_Controller : MonoBehaviour
 						noFlyTimer--;
 						if(noFlyTimer == -1)
 						{
-							Persistent.crash_reason = Persistent.CRAASH_REASON_OOB;
+							Persistent.crash_reason = Persistent.CRASH_REASON_OOB;
 
 							Moo_LevelFailed.reasonString = "You abandoned the mission!";
 
@@ -1824,12 +1823,12 @@ public class Motorcycle_Controller : MonoBehaviour
 		
 		Vector3 centerPos = ( wheel_front_left.transform.position + wheel_front_right.transform.position ) * 0.5f;
 
-		float leftAlt = 0f;
+		float frontAlt = 0f;
 
 
 		if(Physics.Raycast(centerPos, Vector3.up * -1f , out hit, 140f, layerMask))
 		{
-			leftAlt = hit.distance;
+			frontAlt = hit.distance;
 			if(hit.collider != null && (hit.collider.tag == "Water"))
 			{
 				overWater = true;
@@ -1838,11 +1837,11 @@ public class Motorcycle_Controller : MonoBehaviour
 		
 		Vector3 centerPos2 = ( wheel_rear_left.transform.position + wheel_rear_right.transform.position ) * 0.5f;
 
-		float rightAlt = 0f;
+		float rearAlt = 0f;
 		
 		if(Physics.Raycast(centerPos2, Vector3.up * -1f , out hit, 140f,layerMask))
 		{
-			rightAlt = hit.distance;
+			rearAlt = hit.distance;
 			if(hit.collider != null && (hit.collider.tag == "Water"))
 			{
 				overWater = true;
@@ -1852,13 +1851,13 @@ public class Motorcycle_Controller : MonoBehaviour
 		// The lower of the front and rear axle heights is used, so one axle touching down is
 		// enough to count as grounded. The 0.05 offset and the 0.24842 threshold set the contact
 		// tolerance.
-		if(rightAlt < leftAlt)
+		if(rearAlt < frontAlt)
 		{
-			altitude = rightAlt;
+			altitude = rearAlt;
 		}
 		else
 		{
-			altitude = leftAlt;
+			altitude = frontAlt;
 		}
 
 		altitude -= 0.05f;
@@ -2084,14 +2083,14 @@ public class Motorcycle_Controller : MonoBehaviour
 		#endregion"Sterring/pitch controls"
 		
 		#region"Stable rotation"
-		float curRotx = getRollDegrees();
-		float curRoty = getPitchDegrees();
+		float rollDegrees = getRollDegrees();
+		float pitchDegrees = getPitchDegrees();
 		
 		if(!ControlHandler.leftDown && !ControlHandler.rightDown && !ControlHandler.upDown && !ControlHandler.downDown)
 		{
-			if(curRotx < -0.2f ||  curRotx > 0.2f )
+			if(rollDegrees < -0.2f ||  rollDegrees > 0.2f )
 			{
-				float preyVal = (curRotx/180f);
+				float preyVal = (rollDegrees/180f);
 				
 				if(preyVal < 0 && preyVal > -0.2f)
 				{
@@ -2108,9 +2107,9 @@ public class Motorcycle_Controller : MonoBehaviour
 				}
 			}
 			
-			if(curRoty < -0.2f ||  curRoty > 0.2f )
+			if(pitchDegrees < -0.2f ||  pitchDegrees > 0.2f )
 			{
-				float preyVal = (curRoty/180f);
+				float preyVal = (pitchDegrees/180f);
 				
 				if(preyVal < 0 && preyVal > -0.2f)
 				{
@@ -2182,9 +2181,8 @@ public class Motorcycle_Controller : MonoBehaviour
 		// 0.55 it gives 394. Above that it rises linearly to about 578 at full throttle.
 		if(ControlHandler.throttleAmount < 0.01f)
 		{
-			float amount = 0;
 			
-			engineOutput = amount;
+			engineOutput = 0;
 			engineTargHelicopter = 0f;
 		}
 		else if(ControlHandler.throttleAmount < 0.4f)
@@ -2240,18 +2238,18 @@ public class Motorcycle_Controller : MonoBehaviour
 		}
 		#endregion"Get main thrust output (engine)"
 		
-		Vector3 forwardForceVector= body.transform.up * Time.fixedDeltaTime * engineOutput * enginePercentHelicopter * helicopterPercent; 
+		Vector3 upwardForceVector= body.transform.up * Time.fixedDeltaTime * engineOutput * enginePercentHelicopter * helicopterPercent; 
 
 		if(!cancelHeliForces)
 		{
-			body.AddForce(forwardForceVector);
+			body.AddForce(upwardForceVector);
 		}
 		
-		float rollForce = 0.3f * sluggishnessOverride * helicopterPercent;
+		float yawForce = 0.3f * sluggishnessOverride * helicopterPercent;
 		
-		float pitchForce = 0.25f * enginePercentSquared * 0.5f * sluggishnessOverride * helicopterPercent;	//how much you rock left and right when turning
+		float rollForce = 0.25f * enginePercentSquared * 0.5f * sluggishnessOverride * helicopterPercent;	//how much you rock left and right when turning
 		
-		float yawForce = 0.15f * enginePercentSquared * 0.5f * sluggishnessOverride * helicopterPercent;
+		float pitchForce = 0.15f * enginePercentSquared * 0.5f * sluggishnessOverride * helicopterPercent;
 		
 		hoverForceActual += (hoverForce - hoverForceActual)/80f;
 		
@@ -2288,7 +2286,7 @@ public class Motorcycle_Controller : MonoBehaviour
 				
 				float diffRoll = intendedRoll - curRoll;
 				
-				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * pitchForce) * (diffRoll/ 4f));
+				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * rollForce) * (diffRoll/ 4f));
 				
 				Vector3 extraThrustBit2 = body.transform.right;
 				extraThrustBit2.Scale( new Vector3(1f,0,1f));
@@ -2301,7 +2299,6 @@ public class Motorcycle_Controller : MonoBehaviour
 		{
 			if(!cancelHeliForces)
 			{
-				float dir = 1;
 				
 				float intendedRoll = (0f);
 				
@@ -2309,7 +2306,7 @@ public class Motorcycle_Controller : MonoBehaviour
 				
 				float diffRoll = intendedRoll - curRoll;
 				
-				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * pitchForce) * (diffRoll/ 4f));
+				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * rollForce) * (diffRoll/ 4f));
 			}
 		}
 		
@@ -2332,9 +2329,9 @@ public class Motorcycle_Controller : MonoBehaviour
 				
 				float diffRoll = intendedRoll - curRoll;
 				
-				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * pitchForce) * (diffRoll/ 10f));
+				body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * rollForce) * (diffRoll/ 10f));
 				
-				body.angularVelocity += (Quaternion.identity) * (Vector3.up * (rollForce*0.48f) * (-dir)); 
+				body.angularVelocity += (Quaternion.identity) * (Vector3.up * (yawForce*0.48f) * (-dir)); 
 			}
 		}
 		
@@ -2358,14 +2355,13 @@ public class Motorcycle_Controller : MonoBehaviour
 			}
 			else if(!cancelHeliForces)
 			{
-				body.angularVelocity += (Quaternion.identity) * ((body.transform.right * yawForce) * (diffPitch/8f));
+				body.angularVelocity += (Quaternion.identity) * ((body.transform.right * pitchForce) * (diffPitch/8f));
 			}
 		} 
 		else
 		{
 			if(!cancelHeliForces)
 			{
-				float dir = 1;
 				
 				float intendedPitch = (0f);
 				
@@ -2373,7 +2369,7 @@ public class Motorcycle_Controller : MonoBehaviour
 				
 				float diffPitch = intendedPitch - curPitch;
 				
-				body.angularVelocity += (Quaternion.identity) * ((body.transform.right * yawForce) * (diffPitch/10f) *4);
+				body.angularVelocity += (Quaternion.identity) * ((body.transform.right * pitchForce) * (diffPitch/10f) *4);
 			}
 		}
 		#endregion"Sterring/pitch controls"
@@ -2434,20 +2430,17 @@ public class Motorcycle_Controller : MonoBehaviour
 	
 	public float getYawDegrees()
 	{
-		float m = fixDegrees(body.transform.localEulerAngles.y);
-		return m;
+		return fixDegrees(body.transform.localEulerAngles.y);
 	}
 
 	public float getRollDegrees()
 	{
-		float m = fixDegrees(body.transform.localEulerAngles.z);
-		return m;
+		return fixDegrees(body.transform.localEulerAngles.z);
 	}
 
 	public float getPitchDegrees()
 	{
-		float m = fixDegrees(body.transform.localEulerAngles.x);
-		return m;
+		return fixDegrees(body.transform.localEulerAngles.x);
 	}
 	
 	public void setSkin(int inVal)
@@ -2465,8 +2458,7 @@ public class Motorcycle_Controller : MonoBehaviour
 
 		foreach (Transform t in g.transform)
 		{
-			GameObject gg = t.gameObject;
-			setSkinRecursive(gg, sourceMaterials);
+			setSkinRecursive(t.gameObject, sourceMaterials);
 		}
 	}	
 }

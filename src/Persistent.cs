@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Persistent : MonoBehaviour {
 	
-	public const int CRAASH_REASON_OOB = 1;
+	public const int CRASH_REASON_OOB = 1;
 	public const int TOAST_FRAMES = 150;
 	
 	public static Persistent self;
