@@ -321,11 +321,11 @@ public class CarScript : MonoBehaviour {
 		}
 		
 		
-		float slackerFrontMod = 0;
-		float slackerBackMod = 0;
+		float brakeFR = 0;
+		float brakeFL = 0;
 		
-		float slackrFrontMod = 0;
-		float slackrBackMod = 0;
+		float brakeRR = 0;
+		float brakeRL = 0;
 		
 		
 		slideFactorFRtarg = 0.95f;
@@ -374,15 +374,15 @@ public class CarScript : MonoBehaviour {
 		// 2.
 		followSteer = followSteer + ((targSteer - followSteer) / (targSteer != 0 ? 6f : 1.3f));
 		
-		float useResiliance = 7f;
+		float useResilience = 7f;
 		
 		// If the target changes sign or is negative, the divisor drops to 0.5, so the step
 		// overshoots to twice the gap. From 4 toward -5 this gives 4 + (-9 / 0.5) = -14.
 		if (Mathf.Sign(followSpeed) != Mathf.Sign(targSpeed) || targSpeed < 0)//downshifting force
-		useResiliance = 0.5f;		
+		useResilience = 0.5f;		
 		
 		// At the normal divisor of 7, followSpeed closes a seventh of the gap each physics step.
-		followSpeed = followSpeed + ((targSpeed - followSpeed) / useResiliance);
+		followSpeed = followSpeed + ((targSpeed - followSpeed) / useResilience);
 		
 		// While reversing, the smoothing is skipped and followSpeed takes the target at once.
 		if (revDown)followSpeed = targSpeed;//it goes too slowly
@@ -424,15 +424,13 @@ public class CarScript : MonoBehaviour {
 		suspensionRR.setSteerAngle(0);
 		
 			
-		bool isGround = isGrounded;
-		bool isAllGround = isAllGrounded;
 		
-		// Despite the names, frontTravel sums the two left wheels and leftTravel sums the two right
+		// leftTravel sums the two left wheels and rightTravel sums the two right
 		// wheels. The roll correction below compares these sums.
-		float frontTravel = suspensionFL.getTravel() + suspensionRL.getTravel();
-		float leftTravel = suspensionFR.getTravel() + suspensionRR.getTravel();
+		float leftTravel = suspensionFL.getTravel() + suspensionRL.getTravel();
+		float rightTravel = suspensionFR.getTravel() + suspensionRR.getTravel();
 		
-		float diff = Mathf.Abs(frontTravel - leftTravel);
+		float diff = Mathf.Abs(leftTravel - rightTravel);
 		
 
 		
@@ -462,7 +460,7 @@ public class CarScript : MonoBehaviour {
 		if (diff > m_rollCorrectionCutOff  )
 		{
 			
-			bool isLeft = frontTravel < leftTravel;
+			bool isLeft = leftTravel < rightTravel;
 			
 			// The push grows linearly with how far the two sums differ. It is applied downward on
 			// the opposite side's wheels, and brakes and loosens grip on the named side.
@@ -470,13 +468,13 @@ public class CarScript : MonoBehaviour {
 		
 		
 			
-			isLeft = frontTravel < leftTravel;
+			isLeft = leftTravel < rightTravel;
 			if (isLeft)
 			{
 				if (m_debugLeaning)Debug.Log ("leaning left");
 				
-				slackerFrontMod += m_rollCorrectionFrontBrakeFactor;
-				slackrFrontMod += m_rollCorrectionFrontBrakeFactor;
+				brakeFR += m_rollCorrectionFrontBrakeFactor;
+				brakeRR += m_rollCorrectionFrontBrakeFactor;
 				
 				
 				slideFactorFLtarg -= m_rollCorrectionSkidFactor;
@@ -490,8 +488,8 @@ public class CarScript : MonoBehaviour {
 			{
 				if (m_debugLeaning)Debug.Log ("leaning right");
 				
-				slackerBackMod +=m_rollCorrectionFrontBrakeFactor;
-				slackrBackMod +=m_rollCorrectionFrontBrakeFactor;
+				brakeFL +=m_rollCorrectionFrontBrakeFactor;
+				brakeRL +=m_rollCorrectionFrontBrakeFactor;
 				
 				
 				slideFactorFRtarg -= m_rollCorrectionSkidFactor;
@@ -595,12 +593,6 @@ public class CarScript : MonoBehaviour {
 		
 		if (m_useSkidCorrection && canSkid)
 		{
-			Vector3 relVelocity2d = new Vector3(rigidbody.velocity.x,0f,rigidbody.velocity.z);
-			Vector3 forward2D = new Vector3(transform.forward.x,0f,transform.forward.z);
-			
-			float angler = Vector3.Angle(relVelocity2d, forward2D);
-
-			Vector3 relativeForwardVelocity = transform.InverseTransformDirection(rigidbody.velocity);
 			
 			
 			float totalCrossMod = fwdSpeed / m_speedSkidCutoff;
@@ -625,21 +617,21 @@ public class CarScript : MonoBehaviour {
 		}
 		if (brakeDown)
 		{
-			// The front wheels take the "slacker" values and the rear wheels the "slackr" values.
+			// Each wheel takes its own brake value.
 			// Any roll braking added earlier is combined with these.
-			slackerBackMod += 1444;
-			slackerFrontMod += 1444;
+			brakeFL += 1444;
+			brakeFR += 1444;
 			
-			slackrBackMod += 1444;
-			slackrFrontMod += 1444;
+			brakeRL += 1444;
+			brakeRR += 1444;
 		}
 		
 		
 		
 		if (handbrakeDown)
 		{
-			slackrBackMod += 30f;
-			slackrFrontMod += 30f;
+			brakeRL += 30f;
+			brakeRR += 30f;
 			
 			
 			slideFactorFLtarg -= 0.98f;
@@ -653,7 +645,6 @@ public class CarScript : MonoBehaviour {
 		if (m_sticky)
 		{
 			
-			float mag = m_stickyFactor;
 			
 			// Sticky mode points gravity along the car's own down axis with magnitude
 			// m_stickyFactor * 9.8. Physics.gravity is global, so every body in the scene is
@@ -677,11 +668,11 @@ public class CarScript : MonoBehaviour {
 			}
 		}
 		
-		suspensionFL.setBrakeTorque(slackerBackMod);
-		suspensionFR.setBrakeTorque(slackerFrontMod);
+		suspensionFL.setBrakeTorque(brakeFL);
+		suspensionFR.setBrakeTorque(brakeFR);
 		
-		suspensionRL.setBrakeTorque(slackrBackMod);
-		suspensionRR.setBrakeTorque(slackrFrontMod);
+		suspensionRL.setBrakeTorque(brakeRL);
+		suspensionRR.setBrakeTorque(brakeRR);
 		
 		slideFactorFL = flump(slideFactorFLtarg, slideFactorFL);
 		slideFactorFR = flump(slideFactorFRtarg, slideFactorFR);
@@ -765,7 +756,6 @@ public class CarScript : MonoBehaviour {
 			return;
 		}
 		
-		Vector3 corVelocity = transform.InverseTransformDirection(rigidbody.angularVelocity);
 		
 		if (inSuspension.getGrounded())
 		{
@@ -914,9 +904,7 @@ public class CarScript : MonoBehaviour {
 	
 	public Vector3 getLocalRotationSpeed()
 	{
-		Vector3 retVec = rigidbody.transform.InverseTransformDirection(rigidbody.angularVelocity);
-		
-		return retVec;
+		return rigidbody.transform.InverseTransformDirection(rigidbody.angularVelocity);
 	}
 	
 	/// <summary>
@@ -924,12 +912,12 @@ public class CarScript : MonoBehaviour {
 	/// </summary>
 	public float getRollDegrees()
 	{
-		float retVec = rigidbody.transform.localEulerAngles.z;
+		float roll = rigidbody.transform.localEulerAngles.z;
 		
-		while (retVec < 0)retVec += 360;
-		while (retVec > 360)retVec -= 360;
+		while (roll < 0)roll += 360;
+		while (roll > 360)roll -= 360;
 		
-		return retVec;
+		return roll;
 	}
 	
 	public void setRollDegrees(float inDegrees)
@@ -941,9 +929,9 @@ public class CarScript : MonoBehaviour {
 	
 	public void addRollDegrees(float inDegrees)
 	{
-		Quaternion degrees = Quaternion.AngleAxis(inDegrees, Vector3.forward);
+		Quaternion rollDelta = Quaternion.AngleAxis(inDegrees, Vector3.forward);
 		Quaternion rotationA = this.rigidbody.rotation;
-		rigidbody.transform.eulerAngles = (rotationA * degrees).eulerAngles;
+		rigidbody.transform.eulerAngles = (rotationA * rollDelta).eulerAngles;
 	}
 	
 	/// <summary>

@@ -113,9 +113,7 @@ public class Game_Grabbing:MonoBehaviour
 				   DeleteTestStuff.current.doShowTutorial)
 				{
 					Instructor.hideAllInstruction();
-					string txt=string.Empty;
-                    txt = DeleteTestStuff.current.instructionText;
-                    Instructor.flashTimed(txt, 104, string.Empty);	
+                    Instructor.flashTimed(DeleteTestStuff.current.instructionText, 104, string.Empty);	
 					
 					CameraFollow2D.self.camLookTarget=DeleteTestStuff.current.cam_intro_looktarg.transform;
 					CameraFollow2D.self.camPosTarget=DeleteTestStuff.current.cam_intro_targpos.transform;
@@ -145,7 +143,7 @@ public class Game_Grabbing:MonoBehaviour
 			
 			numDropped++;
 			targetIndex++;
-			succesfullyDropped=true;
+			successfullyDropped=true;
 			
 			MeshRadar.removeTarget(DeleteTestStuff.current.droppoint);
 			MeshRadar.removeTarget(gameObject);
@@ -193,7 +191,7 @@ public class Game_Grabbing:MonoBehaviour
 		
 		
 	}
-	bool succesfullyDropped=false;
+	bool successfullyDropped=false;
 	void FixedUpdate()
 	{
 		if(DeleteTestStuff.current==null) {return;}
@@ -243,7 +241,6 @@ public class Game_Grabbing:MonoBehaviour
 				transform.position=gotoPos;
 			}else
 			{
-				Vector3 deltaP=gotoPos-transform.position;
 				
 				rigidbody.MovePosition(gotoPos);
 				
@@ -322,7 +319,7 @@ public class Game_Grabbing:MonoBehaviour
 
 			// A delivered object can never be picked up again, because drop() sets this flag and
 			// only a destroyed and recreated object starts with it cleared.
-			if(succesfullyDropped==false && isClose){successfullyPicked=true;}
+			if(successfullyDropped==false && isClose){successfullyPicked=true;}
 			if(Persistent.inEditor)
 			{
 				if(Input.GetKey(KeyCode.T)&& isCurrent){successfullyPicked=true;}
