@@ -88,14 +88,12 @@ public class DeleteTestStuff : MonoBehaviour {
 						// Read before the slot is overwritten, because the slot is reused for the
 						// vehicle itself.
 						GameObject landingTarget = targetObjects[i];
-						Game_Grabbing game_grabbing = go.AddComponent<Game_Grabbing>();
+						go.AddComponent<Game_Grabbing>();
 						targetObjects[i]=go;
 						enableStatic(go);
 						
 						go.transform.position = landingTarget.transform.position;
 						go.transform.rotation = landingTarget.transform.rotation;
-						
-						AIDriver driver = go.GetComponent<AIDriver>();
 						
 					} else {
 						//objective is dead

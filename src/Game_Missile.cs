@@ -126,8 +126,7 @@ public class Game_Missile : MonoBehaviour {
 				didShowIntro = true;
 				Instructor.hideAllInstruction();
 				
-				string introtext = "";
-				introtext = DeleteTestStuff.current.instructionText;
+				string introtext = DeleteTestStuff.current.instructionText;
 				
 				
 				Instructor.flashTimed(introtext); //external string so can reference the length

@@ -134,8 +134,7 @@ public class Game_Nudge : MonoBehaviour {
 				if(DeleteTestStuff.current.doShowIntro || DeleteTestStuff.current.isTutorial) {
 					Instructor.hideAllInstruction();
 					
-					string introtext = "";
-					introtext = DeleteTestStuff.current.instructionText;
+					string introtext = DeleteTestStuff.current.instructionText;
 					
 					Instructor.flashTimed(introtext); //external string so can reference the length
 				

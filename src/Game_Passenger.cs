@@ -153,9 +153,7 @@ public class Game_Passenger : MonoBehaviour {
 			if (triggerShowIntro==-1) {
 				if (DeleteTestStuff.current.doShowIntro || DeleteTestStuff.current.isTutorial) {
 					Instructor.hideAllInstruction();
-					string which=string.Empty;
-					which=DeleteTestStuff.current.instructionText;
-					Instructor.flashTimed(which,104,string.Empty);
+					Instructor.flashTimed(DeleteTestStuff.current.instructionText,104,string.Empty);
 					CameraFollow2D.self.camLookTarget=DeleteTestStuff.current.cam_intro_looktarg.transform;
 					CameraFollow2D.self.camPosTarget=DeleteTestStuff.current.cam_intro_targpos.transform;
 					CameraFollow2D.instantUpdate();
@@ -293,8 +291,8 @@ public class Game_Passenger : MonoBehaviour {
 						// Only colliders on the layers in this mask count as ground for walking.
 						int layerMask=5120;
 						RaycastHit hitInfo;
-						bool blah=Physics.Raycast(transform.position+Vector3.up*2+transform.forward*Time.deltaTime*0.4f,Vector3.up*-1,out hitInfo,14,layerMask);
-						if (blah) {
+						bool hitGround=Physics.Raycast(transform.position+Vector3.up*2+transform.forward*Time.deltaTime*0.4f,Vector3.up*-1,out hitInfo,14,layerMask);
+						if (hitGround) {
 							newy=hitInfo.point.y;
 							// A step is taken only if the ground ahead is within 0.1 of the
 							// current height, so passengers stop at ledges and slopes instead of
