@@ -230,8 +230,6 @@ public class BriefReader : MonoBehaviour {
 		
 		float maxLineTarget = 28f;
 		
-		int frameTrailingLetters = 0;
-		
 		for (int q =0; q < wordsInText.Length; q++) {
 			
 			string s = wordsInText[q].Trim();
@@ -252,7 +250,6 @@ public class BriefReader : MonoBehaviour {
 				// break.
 				resultstring = resultstring.Substring(0, resultstring.Length - s.Length);
 				resultstring = resultstring + "\n" + s;
-				frameTrailingLetters ++;
 				block.text = resultstring;
 			}
 		}

@@ -45,8 +45,6 @@ public class DoorManager : MonoBehaviour {
 		if(self!=null){
 			openDoor_Bathroom(false);
 			openDoor_BottomBack(false);
-			// Bottom back is set twice here and in openAll; the second call changes nothing.
-			openDoor_BottomBack(false);
 			openDoor_BottomFront(false);
 			openDoor_Cupboard(false);
 			openDoor_Downstairs(false);
@@ -64,7 +62,6 @@ public class DoorManager : MonoBehaviour {
 	public static void openAll(){
 		if(self!=null){
 			openDoor_Bathroom(true);
-			openDoor_BottomBack(true);
 			openDoor_BottomBack(true);
 			openDoor_BottomFront(true);
 			openDoor_Cupboard(true);

@@ -43,10 +43,10 @@ public class FastGrass : MonoBehaviour {
 
 		if(halfMe==true){
 			// Halving rounds down, e.g. 7 gives 3; Update then reads every second stored position.
-			_currentGrassCount = (int)((float)(_currentGrassCount)/2f);
+			_currentGrassCount = (int)(_currentGrassCount/2f);
 		}
-		_emitter.maxEmission = (float)_currentGrassCount;
-		_emitter.minEmission = (float)_currentGrassCount;
+		_emitter.maxEmission = _currentGrassCount;
+		_emitter.minEmission = _currentGrassCount;
 		_emitter.enabled = true;
 		_emitter.Emit( _currentGrassCount );
 		_renderer.enabled = true;
