@@ -2042,16 +2042,16 @@ public class Motorcycle_Controller : MonoBehaviour
 			}
 			else
 			{
-				float reverseer = 1;
+				float reverser = 1;
 
 				if(enginePercentAeroplane < 0)
 				{
-					reverseer = -1;
+					reverser = -1;
 				}
 
 				if(!cancelPlaneForces)
 				{
-					body.angularVelocity += (Quaternion.identity) * ((reverseer * Vector3.up) * (0.3f) * ( -dir ) * Mathf.Clamp( Mathf.Abs(enginePercentAeroplane), 0, 0.2f) * airplanePercent); 
+					body.angularVelocity += (Quaternion.identity) * ((reverser * Vector3.up) * (0.3f) * ( -dir ) * Mathf.Clamp( Mathf.Abs(enginePercentAeroplane), 0, 0.2f) * airplanePercent); 
 				}
 			}
 		}
@@ -2090,39 +2090,39 @@ public class Motorcycle_Controller : MonoBehaviour
 		{
 			if(rollDegrees < -0.2f ||  rollDegrees > 0.2f )
 			{
-				float preyVal = (rollDegrees/180f);
+				float correction = (rollDegrees/180f);
 				
-				if(preyVal < 0 && preyVal > -0.2f)
+				if(correction < 0 && correction > -0.2f)
 				{
-					preyVal = -0.1f;
+					correction = -0.1f;
 				}
-				if(preyVal > 0 && preyVal < 0.2f)
+				if(correction > 0 && correction < 0.2f)
 				{
-					preyVal = 0.1f;
+					correction = 0.1f;
 				}
 				
 				if(!cancelPlaneForces)
 				{
-					body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * 1f) * -preyVal) * airplanePercent;
+					body.angularVelocity += (Quaternion.identity) * ((body.transform.forward * 1f) * -correction) * airplanePercent;
 				}
 			}
 			
 			if(pitchDegrees < -0.2f ||  pitchDegrees > 0.2f )
 			{
-				float preyVal = (pitchDegrees/180f);
+				float correction = (pitchDegrees/180f);
 				
-				if(preyVal < 0 && preyVal > -0.2f)
+				if(correction < 0 && correction > -0.2f)
 				{
-					preyVal = -0.1f;
+					correction = -0.1f;
 				}
-				if(preyVal > 0 && preyVal < 0.2f)
+				if(correction > 0 && correction < 0.2f)
 				{
-					preyVal = 0.1f;
+					correction = 0.1f;
 				}
 				
 				if(!cancelPlaneForces)
 				{
-					body.angularVelocity += (Quaternion.identity) * ((body.transform.right  * 0.1f) * -preyVal) * airplanePercent;
+					body.angularVelocity += (Quaternion.identity) * ((body.transform.right  * 0.1f) * -correction) * airplanePercent;
 				}
 			}
 		}
